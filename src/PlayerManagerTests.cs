@@ -1,0 +1,8 @@
+using Altalix;
+
+/// <summary>
+/// Placeholder type with no members.
+/// </summary>
+public class PlayerManagerTests
+{
+}

@@ -1,0 +1,29 @@
+/// <summary>
+/// Constant keys: localized string ids, plus audio and image paths under Resources.
+/// </summary>
+public class R
+{
+    public static class strings
+    {
+        public static readonly string common_oxygen = "common_oxygen";
+        public static readonly string common_sec_short = "common_sec_short";
+        public static readonly string common_collect = "common_collect";
+        public static readonly string common_collect_ad = "common_collect_ad";
+        public static readonly string common_start = "common_start";
+    }
+
+    public static class audios
+    {
+        /// <summary>
+        /// Resources paths, given without file extensions.
+        /// </summary>
+        public const string bgm = "Audio/Commons/bgm";
+        public const string fail = "Audio/Commons/fail";
+    }
+
+    public static class paths
+    {
+        public const string band_member_icon = "Images/BandMemberIcon";
+        public const string band_member = "Images/BandMember";
+    }
+}
