@@ -6,6 +6,32 @@ using strange.extensions.dispatcher.eventdispatcher.impl;
 using UnityEngine;
 
 /// <summary>
+/// The first two providers have fixed values, so Free takes 3.
+/// </summary>
+public enum AdsProvider {
+    Demo = 1,
+    TopOn = 2,
+    Free
+}
+
+public enum AdsActionType {
+    Shown,
+    Clicked,
+    Rewarded,
+    Closed
+}
+
+/// <summary>
+/// Callbacks for each stage of one ad's life, mirroring the AdsActionType values.
+/// </summary>
+public interface AdsEventListenerLike {
+    void OnAdShown();
+    void OnAdReward();
+    void OnAdClicked();
+    void OnAdClosed();
+}
+
+/// <summary>
 /// Contract every ad backend implements, so the game can switch backends without changing callers.
 /// </summary>
 public interface AdsServiceLike
@@ -33,8 +59,8 @@ public interface AdsServiceLike
     /// 显示插屏广告
     /// </summary>
     /// <param name="adsEventSource"></param>
-    /// <param name="onSuccess"></param>
-    void ShowInterstitialAd(object adsEventSource, VoidCallback onSuccess);
+    /// <param name="onSuccess">defaults to null, so callers may skip the completion callback</param>
+    void ShowInterstitialAd(object adsEventSource, VoidCallback onSuccess = null);
 
     /// <summary>
     /// 展示 BannerAd, 传入 bannerAdRect 指定坐标位置，如果不传则使用默认配置的 坐标

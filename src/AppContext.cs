@@ -71,6 +71,12 @@ public class AppContext : MVCSContext
         
         // The start command runs only once, on context start.
         commandBinder.Bind(ContextEvent.START).To<StartCommand>().Once();
+        commandBinder.Bind(NotificationType.SettingCommandSetup).To<SettingCommand>();
+        commandBinder.Bind(NotificationType.MissionCommandSetup).To<MissionCommand>();
+        commandBinder.Bind(NotificationType.HallCommandSetup).To<HallCommand>();
+        commandBinder.Bind(NotificationType.PlayerCommandSetup).To<PlayerCommand>();
+        commandBinder.Bind(NotificationType.BandCommandSetup).To<BandCommand>();
+        commandBinder.Bind(NotificationType.HexagonCommandSetup).To<HexagonGameCommand>();
         
         injectionBinder.Bind<SoundController>().ToSingleton();
 
@@ -78,6 +84,7 @@ public class AppContext : MVCSContext
 
         
         injectionBinder.Bind<MissionManager>().ToSingleton();
+        injectionBinder.Bind<BandManager>().ToSingleton();
         injectionBinder.Bind<HexagonViewFactory>().ToSingleton();
         
         injectionBinder.Bind<Altalix.DropProperties>().ToSingleton();
@@ -90,6 +97,12 @@ public class AppContext : MVCSContext
         mediationBinder.Bind<GameWinView>().To<GameWinMediator>();
         mediationBinder.Bind<LevelUpView>().To<LevelUpMediator>();
         mediationBinder.Bind<PrizeWheelView>().To<PrizeWheelMediator>();
+        mediationBinder.Bind<HallPanelView>().To<HallPanelMediator>();
+        mediationBinder.Bind<MissionPanelView>().To<MissionPanelMediator>();
+        mediationBinder.Bind<BandBookView>().To<BandBookMediator>();
+        mediationBinder.Bind<CoinAddView>().To<CoinAddMediator>();
+        mediationBinder.Bind<HexagonGameView>().To<HexagonGameMediator>();
+        mediationBinder.Bind<I18nFooView>().To<I18nFooMediator>();
         
         commandBinder.Bind(AltalixEventType.GameCommandSetup).To<DropGameCommand>();
 
@@ -97,6 +110,8 @@ public class AppContext : MVCSContext
         injectionBinder.Bind<DropGameManager>().ToSingleton();
         injectionBinder.Bind<PrizeWheelManager>().ToSingleton();
         injectionBinder.Bind<PlayerManager>().ToSingleton();
+        injectionBinder.Bind<Altalix.SettingManager>().ToSingleton();
+        injectionBinder.Bind<Altalix.PlayerManager>().ToSingleton();
         
         injectionBinder.Bind<FormulaManager>().ToSingleton();
 
@@ -105,7 +120,7 @@ public class AppContext : MVCSContext
         injectionBinder.Bind<GmMetadataCommands>().ToSingleton();
 
         // Has to be bound before the red gift config, which may inject this listener.
-        injectionBinder.Bind<RedGift.RedGiftListenerLike>().To<DalrorenRedGiftListener>();
+        injectionBinder.Bind<RedGift.RedGiftListenerLike>().To<RedGift.DalrorenRedGiftListener>();
         new RedGift.RedGiftConfiguration().DoContextConfig(this);
 
         

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using Mmo;
 using Mmo.Itf;
+using strange.extensions.dispatcher.eventdispatcher.api;
+using strange.extensions.dispatcher.eventdispatcher.impl;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

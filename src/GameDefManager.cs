@@ -241,9 +241,10 @@ public class GameDefManager
 			rawJsonData = LitJson.JsonMapper.ToObject(text);
 			_rawDefMetadataLib = rawDefLib;
 
-			// Only options, prize wheel items and block generation rules are built here; player
-			// levels, songs and band members stay unset until their initializers are called.
 			InitializeGameOption(rawDefLib.options);
+			InitializePlayerLevels(rawDefLib.playerLevels);
+			InitializeSongs(rawDefLib.songs);
+			InitializeBandMembers(rawDefLib.bandMembers);
 			InitializePrizeWheelItems(rawDefLib.prizeWheelItems);
 			InitializeBlockGenRules(rawDefLib.blockGenRules);
 		}

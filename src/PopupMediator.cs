@@ -34,6 +34,11 @@ public class PopupMediator
     {
         get { return _currentPanelName; }
     }
+
+    public object topPanelName
+    {
+        get { return _panelStack.Count > 0 ? _panelStack.Peek().panelName : null; }
+    }
     
     void OnDebugOpenReq()
     {

@@ -76,7 +76,7 @@ public class SdkManager {
 
         
         string adtype = ToPlay800AdType(data);
-        if (data.ActionType == AdsActionType.Displayed)
+        if (data.ActionType == AdsActionType.Shown)
         {            
             _play800Sdk?.SendAdShow(adtype);
 
