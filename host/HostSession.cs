@@ -34,7 +34,7 @@ public class HostSession
         switch (parts[0])
         {
             case "show":
-                return Frames.Describe();
+                return Frames.Describe().Replace("(Clone)", "");
             case "click":
                 output = With<Button>(rest, button =>
                 {
@@ -86,7 +86,10 @@ public class HostSession
     /// <summary>Finds PATH below UIRoot, active, with component T, and runs the action on it.</summary>
     string With<T>(string path, Func<T, string> action) where T : Component
     {
-        var target = uiRoot.transform.Find(path);
+        // Panels made from prefabs are named "KEY(Clone)"; the path may leave that out.
+        var slash = path.IndexOf('/');
+        var target = uiRoot.transform.Find(path)
+            ?? uiRoot.transform.Find(slash < 0 ? path + "(Clone)" : path.Insert(slash, "(Clone)"));
         if (target == null) return $"not found: {path}";
         if (!target.gameObject.activeInHierarchy) return $"not active: {path}";
         var component = target.GetComponent<T>();

@@ -12,7 +12,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
-public static class SceneBuilder
+public static partial class SceneBuilder
 {
     static readonly Assembly GameAssembly = typeof(AppContextView).Assembly;
 
@@ -31,6 +31,18 @@ public static class SceneBuilder
     /// <summary>Element counts of array and list fields, by field name; others get one.</summary>
     static readonly Dictionary<string, int> Counts = new Dictionary<string, int>
     {
+        {"audioItems", Enum.GetValues(typeof(Altalix.R.audios)).Length}, {"numberTextures", 22}, {"propIconTextures", 6},
+        {"propBtnBgSprites", 6}, {"numberSkins", 22}, {"colorSkins", 22},
+        {"cellGroupPrefabs", Enum.GetValues(typeof(BlockGroupShowType)).Length},
+    };
+
+    /// <summary>GameObject fields that hold a prefab asset, and the component the code takes from its instances.</summary>
+    static readonly Dictionary<string, Type> PrefabFields = new Dictionary<string, Type>
+    {
+        {"blockPrefab", typeof(BlockView)}, {"tableItemPrefab", typeof(TurnTableItemView)},
+        {"MemberItemPrefab", typeof(BandBookMemberItemView)}, {"MemberGroupPrefab", typeof(BandBookMemberGroupView)},
+        {"cellPrefab", typeof(CellView)}, {"cellGroupPrefab", typeof(CellGroupView)}, {"cellGroupPrefabs", typeof(CellGroupView)},
+        {"chessboardNodePrefab", typeof(ChessboardNodeView)}, {"dropBlockPrefab", typeof(BlockView)},
     };
 
     /// <summary>Builds the scene and returns UIRoot; panels named in openPanels are placed under it.</summary>
@@ -55,10 +67,10 @@ public static class SceneBuilder
             if (openPanels.Contains(key)) Object.Instantiate(prefab, uiRoot.transform).name = key;
         }
 
-        var setting = Filled<AltalixSetting>("AltalixSetting");
-        setting.blockPrefab = Prefab("Block", typeof(BlockView));
+        Filled<AltalixSetting>("AltalixSetting");
         Filled<AudioPlayer>("AudioPlayer");
-        Filled<GameDefManagerTest>("GameDefManagerTest");
+        // Its Canvas and TestMissionButton stay unset, as the scene leaves them.
+        new GameObject("GameDefManagerTest", typeof(GameDefManagerTest));
         Frames.RegisterResource("Prefabs/Toast", Prefab("Toast", typeof(ToastView)));
 
         context.AddComponent<AppContextView>();
@@ -92,18 +104,22 @@ public static class SceneBuilder
         var go = new GameObject(name, typeof(RectTransform));
         go.transform.SetParent(parent, false);
         foreach (var type in components) go.AddComponent(type);
+        // Placeholder art takes no pointer: only the game's own handlers do.
+        foreach (var graphic in go.GetComponents<Graphic>()) graphic.raycastTarget = false;
         return go;
     }
 
     static Component Add(GameObject go, Type type, int depth)
     {
         var component = typeof(Transform).IsAssignableFrom(type) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type);
+        if (component is Graphic graphic) graphic.raycastTarget = false;
         if (component is Button || component is Toggle)
         {
             if (go.GetComponent<Image>() == null) go.AddComponent<Image>();
             if (go.transform.Find("Text") == null) Child("Text", go.transform, typeof(Text));
         }
         if (type.Assembly == GameAssembly && depth < 4) Fill(component, depth + 1);
+        LayOut(component);
         return component;
     }
 
@@ -126,7 +142,9 @@ public static class SceneBuilder
 
     static object Make(Type type, string name, Transform parent, int depth)
     {
-        if (type == typeof(GameObject)) return Child(name, parent);
+        if (type == typeof(GameObject) && PrefabFields.TryGetValue(name.TrimEnd("0123456789".ToCharArray()), out var prefabType))
+            return Prefab(prefabType.Name, prefabType);
+        if (type == typeof(GameObject)) return Child(name, parent, typeof(RawImage));
         if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return Add(Child(name, parent), type, depth);
         if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract) return Resources.Load(name, type);
         var element = type.IsArray ? type.GetElementType()
@@ -153,5 +171,30 @@ public static class SceneBuilder
             var value = Make(field.FieldType, name + "." + field.Name, parent, depth);
             if (value != null) field.SetValue(item, value);
         }
+    }
+
+    /// <summary>Named children and sizes that a view's code looks up, beyond its own fields.</summary>
+    static void LayOut(Component component)
+    {
+        switch (component)
+        {
+            case DropGameView _: LayOutDropGame(component.gameObject); break;
+        }
+    }
+
+    /// <summary>
+    /// The drop game's table: blockGroup spans the five columns and seven rows at the screen
+    /// centre, with Table/BgColumns behind it; the tap-to-play panel holds its button.
+    /// </summary>
+    static void LayOutDropGame(GameObject view)
+    {
+        var blockGroup = view.transform.Find("blockGroup");
+        ((RectTransform) blockGroup).sizeDelta = new Vector2(600, 1000);
+        var columns = Child("BgColumns", Child("Table", view.transform).transform);
+        columns.transform.parent.SetAsFirstSibling();
+        for (var col = 0; col < 5; col++) Add(Child("Column" + col, columns.transform, typeof(RawImage)), typeof(TableColumnView), 1);
+        Add(Child("Button", view.transform.Find("tapToPlayPanel")), typeof(Button), 1);
+        Add(view.transform.Find("nextBlock").gameObject, typeof(BlockView), 1);
+        view.transform.Find("readyToUseView").gameObject.SetActive(false);
     }
 }

@@ -14,7 +14,8 @@ using DateUtils = Mmo.DateUtils;
 /// </summary>
 public class PlayerManager
 {
-    private const string PlayerDataKey = "PlayerData";
+    // The drop game's Altalix.PlayerManager saves under "PlayerData"; the quiz keeps its own key.
+    private const string PlayerDataKey = "QuizPlayerData";
 
     [Inject]
     public GameOptions gameOptions { get; set; }

@@ -377,6 +377,9 @@ namespace UnityEngine.StandIn
             EventSystem.Reset();
             Networking.UnityWebRequest.Reset();
             pressHit = pressed = pressClick = null; dragging = false;
+            // The DOTween and StrangeIoC stand-ins live in this assembly: drop their tweens and first context too.
+            DG.Tweening.DOTween.KillAll();
+            strange.extensions.context.impl.Context.firstContext = null;
         }
 
         /// <summary>Moves the hierarchy out of the scene: no messages reach it and Find* skip it.</summary>
@@ -483,7 +486,7 @@ namespace UnityEngine.StandIn
         /// <summary>Active children, indented by depth; runs of identical subtrees print once with a count.</summary>
         static void DescribeChildren(GameObject g, int depth, System.Text.StringBuilder sb)
         {
-            var parts = g.tr.children.Where(c => c.go.self).Select(c => DescribeTree(c.go, depth)).ToList();
+            var parts = g.tr.children.Where(c => c.go.self).Select(c => DescribeTree(c.go, depth)).Where(p => p.Length > 0).ToList();
             for (int i = 0; i < parts.Count; i++)
             {
                 int n = 1;
@@ -506,11 +509,16 @@ namespace UnityEngine.StandIn
                     case Button b: sb.Append(b.IsInteractable() ? " [button]" : " [button, off]"); break;
                     case Toggle tg: sb.Append(tg.isOn ? " [toggle on]" : " [toggle off]"); break;
                     case InputField f: sb.Append(" [input \"").Append(f.text).Append("\"]"); break;
+                    case RawImage r when r.texture != null: sb.Append(" <").Append(r.texture.name).Append('>'); break;
+                    case Image im when im.sprite != null: sb.Append(" <").Append(im.sprite.name).Append('>'); break;
                 }
             }
+            var shown = sb.Length > depth * 2 + g.name.Length;
             sb.Append('\n');
+            var length = sb.Length;
             DescribeChildren(g, depth + 1, sb);
-            return sb.ToString();
+            // Bare placeholders (no text, control or art, nothing shown below) are left out below the panels.
+            return shown || sb.Length > length || depth < 2 ? sb.ToString() : "";
         }
     }
 }
