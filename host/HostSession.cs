@@ -87,13 +87,32 @@ public class HostSession
     string With<T>(string path, Func<T, string> action) where T : Component
     {
         // Panels made from prefabs are named "KEY(Clone)"; the path may leave that out.
-        var slash = path.IndexOf('/');
-        var target = uiRoot.transform.Find(path)
-            ?? uiRoot.transform.Find(slash < 0 ? path + "(Clone)" : path.Insert(slash, "(Clone)"));
+        var target = Resolve(path);
         if (target == null) return $"not found: {path}";
         if (!target.gameObject.activeInHierarchy) return $"not active: {path}";
         var component = target.GetComponent<T>();
         if (component == null) return $"no {typeof(T).Name}: {path}";
         return action(component);
+    }
+
+    Transform Resolve(string path)
+    {
+        var slash = path.IndexOf('/');
+        return uiRoot.transform.Find(path)
+            ?? uiRoot.transform.Find(slash < 0 ? path + "(Clone)" : path.Insert(slash, "(Clone)"))
+            ?? ByLabel(path);
+    }
+
+    /// <summary>Clones of one template share a name, so the last step may be a label instead: Debug/ButtonGroup1/Game Die.</summary>
+    Transform ByLabel(string path)
+    {
+        var slash = path.LastIndexOf('/');
+        var parent = slash < 0 ? uiRoot.transform : Resolve(path.Remove(slash));
+        for (var i = 0; parent != null && i < parent.childCount; i++)
+        {
+            var label = parent.GetChild(i).GetComponentInChildren<Text>();
+            if (label != null && label.text == path.Substring(slash + 1)) return parent.GetChild(i);
+        }
+        return null;
     }
 }

@@ -16,7 +16,7 @@ public static partial class SceneBuilder
 {
     static readonly Assembly GameAssembly = typeof(AppContextView).Assembly;
 
-    /// <summary>The panels of HexagonSetup.viewDefinitions: key and view type.</summary>
+    /// <summary>The panels of HexagonSetup.viewDefinitions: key and view type; I18nFoo, no PanelKeys, is a scene view only.</summary>
     static readonly (string key, Type type)[] PanelTypes =
     {
         ("AltalixHall", typeof(HallView)), ("AltalixGame", typeof(DropGameView)),
@@ -25,7 +25,7 @@ public static partial class SceneBuilder
         ("AltalixGameWin", typeof(GameWinView)), ("AltalixPrizeWheel", typeof(PrizeWheelView)),
         ("Hall", typeof(HallPanelView)), ("Mission", typeof(MissionPanelView)), ("Band", typeof(BandBookView)),
         ("CoinAdd", typeof(CoinAddView)), ("Debug", typeof(DebugView)), ("DemoAds", typeof(DemoAdsView)),
-        ("HexagonGame", typeof(HexagonGameView)),
+        ("HexagonGame", typeof(HexagonGameView)), ("I18nFoo", typeof(I18nFooView)),
     };
 
     /// <summary>Element counts of array and list fields, by field name; others get one.</summary>
@@ -62,10 +62,11 @@ public static partial class SceneBuilder
         foreach (var (key, type) in PanelTypes)
         {
             var prefab = Prefab(key, type);
-            setup.viewDefinitions.Add(new HexagonViewDef
-                {name = (PanelKeys) Enum.Parse(typeof(PanelKeys), key), typeName = type.FullName, prefab = prefab});
+            if (Enum.TryParse(key, out PanelKeys name))
+                setup.viewDefinitions.Add(new HexagonViewDef {name = name, typeName = type.FullName, prefab = prefab});
             if (openPanels.Contains(key)) Object.Instantiate(prefab, uiRoot.transform).name = key;
         }
+        Add(Child("RedGift", uiRoot.transform), typeof(RedGift.RedGiftView), 0);
 
         Filled<AltalixSetting>("AltalixSetting");
         Filled<AudioPlayer>("AudioPlayer");
@@ -173,20 +174,22 @@ public static partial class SceneBuilder
         }
     }
 
-    /// <summary>Named children and sizes that a view's code looks up, beyond its own fields.</summary>
+    /// <summary>
+    /// Named children and sizes that a view's code looks up, beyond its own fields: a method
+    /// LayOut + the view's type name, in any part of this class (SceneBuilder.AREA.cs), lays that view out.
+    /// </summary>
     static void LayOut(Component component)
     {
-        switch (component)
-        {
-            case DropGameView _: LayOutDropGame(component.gameObject); break;
-        }
+        typeof(SceneBuilder).GetMethod("LayOut" + component.GetType().Name, BindingFlags.NonPublic | BindingFlags.Static)
+            ?.Invoke(null, new object[] {component.gameObject});
     }
 
     /// <summary>
     /// The drop game's table: blockGroup spans the five columns and seven rows at the screen
-    /// centre, with Table/BgColumns behind it; the tap-to-play panel holds its button.
+    /// centre, with Table/BgColumns behind it; the tap-to-play panel holds its button; each hammer
+    /// button has its prop type.
     /// </summary>
-    static void LayOutDropGame(GameObject view)
+    static void LayOutDropGameView(GameObject view)
     {
         var blockGroup = view.transform.Find("blockGroup");
         ((RectTransform) blockGroup).sizeDelta = new Vector2(600, 1000);
@@ -196,5 +199,15 @@ public static partial class SceneBuilder
         Add(Child("Button", view.transform.Find("tapToPlayPanel")), typeof(Button), 1);
         Add(view.transform.Find("nextBlock").gameObject, typeof(BlockView), 1);
         view.transform.Find("readyToUseView").gameObject.SetActive(false);
+        foreach (var hammer in view.GetComponentsInChildren<HammerButton>(true))
+            hammer.propType = hammer.name == "customHammer" ? PropType.CustomHammer : PropType.MinimumHammer;
+    }
+
+    /// <summary>The demo ad overlay: a canvas of its own, the rewarded ad's texts inside it.</summary>
+    static void LayOutDemoAdsView(GameObject view)
+    {
+        view.AddComponent<Canvas>();
+        view.transform.Find("VideoText").SetParent(view.transform.Find("Rewarded"), false);
+        view.transform.Find("CountDownText").SetParent(view.transform.Find("Rewarded"), false);
     }
 }

@@ -42,11 +42,11 @@ namespace Altalix
             view.eventDispatcher.AddListener(DropGameView.Events.ClickCustomHammer, OnClickCustomHammer);
 
             // The game instance belongs to dropGameManager; the view is attached before Init so
-            // Init can use it.
+            // Init can use it, and Init runs after the game's listeners below, so the restored
+            // score and next block reach the view.
             var game = dropGameManager.firstGame;
 
             game.gameView = view;
-            game.Init();
             this.game = game;
 
             dropGameManager.firstGame = game;
@@ -80,6 +80,7 @@ namespace Altalix
             });
 
             game.eventDispatcher.AddListener(AltalixEventType.GamingTableBlockChanged, OnGamingTableBlockChanged);
+            game.Init();
 
             dispatcher.AddListener(AltalixEventType.PlayerInfo, OnPlayerDataChanged);
             dispatcher.AddListener(AltalixEventType.PlayerLevelUp, OnPlayerLevelUp);

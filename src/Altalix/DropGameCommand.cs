@@ -77,10 +77,14 @@ namespace Altalix
             popupMediator.OpenPanel(PanelKeys.AltalixGamePaused);
         }
 
+        /// <summary>
+        /// The game restarts first: the game panel, shown again under the closing dialogs, would
+        /// otherwise reopen the end dialog for the ended game.
+        /// </summary>
         private void OnGameRestartReq()
         {
-            CloseDialogsOverGame();
             game.Restart();
+            CloseDialogsOverGame();
         }
 
         private void OnGameReviveReq()

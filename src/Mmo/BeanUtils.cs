@@ -17,13 +17,14 @@ public static class BeanUtils
     /// <summary>
     /// Target members without a source value keep theirs; with ignoreNullValue a null source
     /// value leaves the target member as it is. A value that does not convert is logged and
-    /// skipped.
+    /// skipped. A null source or target throws: callers such as Altalix.PlayerManager.LoadPlayer
+    /// take that failure for "no saved data".
     /// </summary>
     public static void CopyProperties(object source, object target, bool ignoreNullValue = false)
     {
         if (source == null || target == null)
         {
-            return;
+            throw new ArgumentNullException(source == null ? nameof(source) : nameof(target));
         }
 
         foreach (var pair in ReadValues(source))

@@ -479,6 +479,9 @@ namespace UnityEngine.StandIn
         {
             var sb = new System.Text.StringBuilder();
             foreach (var root in GameObject.FindGameObjectsWithTag("CanvasUI")) DescribeChildren(root, 0, sb);
+            // Canvases of their own at the scene root (an overlay made from a prefab) are drawn too.
+            foreach (var root in Engine.SceneObjects().Where(g => g.tr.parentT == null && g.activeSelf && g.tag != "CanvasUI" && g.GetComponent<Canvas>() != null))
+                sb.Append(DescribeTree(root, 0));
             if (GUI.lastLabels.Count > 0) sb.Append("GUI: ").AppendLine(string.Join(" | ", GUI.lastLabels.Select(l => "[" + l + "]")));
             return sb.ToString();
         }
