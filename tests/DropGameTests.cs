@@ -110,7 +110,9 @@ public class DropGameTests
             Assert.True(board.Split(' ').Length < 7, board);
             Assert.True(Save().currentGameData.score > 0);
             Assert.True(Save().exp > 0 || Save().level > 1);
-            Assert.Contains($"scoreText \"{Save().currentGameData.score}\"", game.Show());
+            var shown = game.Show();
+            Assert.Contains($"scoreText \"{Save().currentGameData.score}\"", shown);
+            Assert.Contains(Save().level > 1 ? "beginLevelText \"2\"" : $"[fill {Save().exp / 3f:0.##}]", shown);
         }
 
         using (var again = new TestGame(dir))

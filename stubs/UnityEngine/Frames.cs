@@ -513,7 +513,10 @@ namespace UnityEngine.StandIn
                     case Toggle tg: sb.Append(tg.isOn ? " [toggle on]" : " [toggle off]"); break;
                     case InputField f: sb.Append(" [input \"").Append(f.text).Append("\"]"); break;
                     case RawImage r when r.texture != null: sb.Append(" <").Append(r.texture.name).Append('>'); break;
-                    case Image im when im.sprite != null: sb.Append(" <").Append(im.sprite.name).Append('>'); break;
+                    case Image im:
+                        if (im.sprite != null) sb.Append(" <").Append(im.sprite.name).Append('>');
+                        if (im.fillAmount < 1) sb.Append(" [fill ").Append(im.fillAmount.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
+                        break;
                 }
             }
             var shown = sb.Length > depth * 2 + g.name.Length;
