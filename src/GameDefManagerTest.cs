@@ -118,10 +118,9 @@ public class GameDefManagerTest : MonoBehaviour
         }
         if (GUI.Button(new Rect(x += stepX, y += stepY, width, height), "设置-sound"))
         {
-            // Each volume is a random value from 0 to 1, cast to double to match the type the
-            // setting request takes.
-            eventDispatcher.Dispatch(NotificationType.Setting_SetItemValueReq, new object[] {SettingItemType.SoundMusic, (double)UnityEngine.Random.Range(0f, 1f)});
-            eventDispatcher.Dispatch(NotificationType.Setting_SetItemValueReq, new object[] {SettingItemType.SoundEffect, (double)UnityEngine.Random.Range(0f, 1f)});
+            // Each volume is a random float from 0 to 1, the type SettingManager unboxes.
+            eventDispatcher.Dispatch(NotificationType.Setting_SetItemValueReq, new object[] {SettingItemType.SoundMusic, UnityEngine.Random.Range(0f, 1f)});
+            eventDispatcher.Dispatch(NotificationType.Setting_SetItemValueReq, new object[] {SettingItemType.SoundEffect, UnityEngine.Random.Range(0f, 1f)});
         }
         if (GUI.Button(new Rect(x += stepX, y += stepY, width, height), "I18n"))
         {

@@ -65,6 +65,10 @@ public class HallPanelMediator : BasedMediator
         dispatcher.AddListener(NotificationType.SettingSoundMusicChanged, OnSettingSoundMusicChanged);
         dispatcher.AddListener(NotificationType.BandBookInfo, OnBandBookInfo);
         dispatcher.AddListener(RedGiftEvents.BagInfo, OnRedGiftBagInfo);
+
+        // A hall placed in the scene registers after the start's requests, so it asks for its data.
+        dispatcher.Dispatch(NotificationType.PlayerDataLoadReq);
+        dispatcher.Dispatch(NotificationType.BandGetBookReq);
     }
 
 

@@ -39,6 +39,7 @@ public class PlayerManager
     {
         dispatcher.AddListener(NotificationType.MissionDeathSuccess, OnMissionDeathSuccess);
         dispatcher.AddListener(NotificationType.AdsCommonEvent, OnAdsCommonEvent);
+        MethodExeTool.Invoke(OnTick, 1, int.MaxValue);
     }
 
     private void OnTick()
