@@ -203,6 +203,12 @@ public static partial class SceneBuilder
             hammer.propType = hammer.name == "customHammer" ? PropType.CustomHammer : PropType.MinimumHammer;
     }
 
+    /// <summary>The toast: an overlay with a canvas of its own.</summary>
+    static void LayOutToastView(GameObject view)
+    {
+        view.AddComponent<Canvas>();
+    }
+
     /// <summary>The demo ad overlay: a canvas of its own, the rewarded ad's texts inside it.</summary>
     static void LayOutDemoAdsView(GameObject view)
     {

@@ -67,7 +67,11 @@ namespace Altalix {
             prizeWheelButton.gameObject.SetActive(b);
         }
         
+        /// <summary>
+        /// The balance is the gift button's label, formatted as the quiz hall's, e.g. 1,234.50元.
+        /// </summary>
         public void SetBalanceText(double bagBalance) {
+            redGiftButton.GetComponentInChildren<Text>().text = string.Format("{0:N}元", bagBalance);
         }
 
         public void SetBestScore(long value) {

@@ -56,6 +56,7 @@ namespace RedGift
             if (sc.resultCode == 0)
             {
                 dispatcher.Dispatch(RedGiftEvents.Notice, R.strings.exchange_success);
+                dispatcher.Dispatch(RedGiftEvents.ExchangeHistoryReq);
             }
             DispatchBag(sc.bag);
         }

@@ -15,9 +15,17 @@ namespace RedGift
 
         [SerializeField] private Animation iconAnimation;
 
+        /// <summary>
+        /// Asks for a fresh bag once signed in, so a screen set up after the sign-in's bag came
+        /// still shows the balance; before sign-in, the sign-in's own bag does.
+        /// </summary>
         public void Init()
         {
             gameObject.SetActive(false);
+            if (!string.IsNullOrEmpty(AccessTokenHolder.accessToken))
+            {
+                StrangeIocUtils.GetContextDispatcher().Dispatch(RedGiftEvents.BagInfoReq);
+            }
             button.onClick.AddListener(() => StrangeIocUtils.GetContextDispatcher().Dispatch(RedGiftEvents.ExchangeGemOpenReq));
         }
 

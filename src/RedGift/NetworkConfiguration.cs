@@ -45,6 +45,8 @@ namespace RedGift
             {
                 url = ProdUrl;
             }
+            // The setting red-gift.service-url, when set, points the service at another server.
+            url = Mmo.Env.Get("red-gift.service-url") ?? url;
             ((GameHttpService)context.injectionBinder.GetInstance<IGameHttpService>()).ServiceUrl = url;
             // Resolving here creates the handler singleton now rather than on its first injection.
             context.injectionBinder.GetInstance<Ball2kMessageHandler>();

@@ -22,6 +22,16 @@ namespace RedGift
             dispatcher.AddListener(RedGiftEvents.AcceptOpenReq, OnAcceptOpenReq);
             dispatcher.AddListener(RedGiftEvents.ExchangeGemOpenReq, OnExchangeGemOpenReq);
             dispatcher.AddListener(RedGiftEvents.BagInfo, OnBagInfo);
+            dispatcher.AddListener(RedGiftEvents.ExchangeHistory, OnExchangeHistory);
+        }
+
+        /// <summary>
+        /// The red gift's clock: sign-in, keep-alive and game options are sent from the manager's
+        /// tick.
+        /// </summary>
+        private void Update()
+        {
+            redGiftManager.OnTick();
         }
 
         private void OnQuestState(IEvent e)
@@ -49,6 +59,11 @@ namespace RedGift
         private void OnBagInfo(IEvent e)
         {
             view.withdrawView.SetBalance(((PsRedGiftBag)e.data).balance);
+        }
+
+        private void OnExchangeHistory(IEvent e)
+        {
+            view.withdrawView.SetHistory(((ScRedGiftExchangeHistory)e.data).orders);
         }
     }
 }

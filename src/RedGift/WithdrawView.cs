@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using strange.extensions.context.api;
 using strange.extensions.dispatcher.eventdispatcher.api;
 using UnityEngine;
@@ -6,8 +8,8 @@ using UnityEngine.UI;
 namespace RedGift
 {
     /// <summary>
-    /// Popup to withdraw cash from the balance to an Alipay account. The form is checked field by
-    /// field; the first empty or wrong one is named in a notice and nothing is sent.
+    /// Popup to withdraw cash from the balance: an amount, checked against the balance by
+    /// RedGiftManager before it is sent, and the list of earlier withdrawals.
     /// </summary>
     public class WithdrawView : RedGiftBaseView
     {
@@ -18,11 +20,7 @@ namespace RedGift
 
         [SerializeField] private InputField amountInput;
 
-        [SerializeField] private InputField accountInput;
-
-        [SerializeField] private InputField realNameInput;
-
-        [SerializeField] private InputField phoneInput;
+        [SerializeField] private Text historyText;
 
         [SerializeField] private Button submitButton;
 
@@ -39,43 +37,29 @@ namespace RedGift
             balanceText.text = string.Format("{0:N}元", balance);
         }
 
+        public void SetHistory(List<PsRedGiftExchangeOrder> orders)
+        {
+            historyText.text = string.Join("\n", orders.Select(order => string.Format("{0:N}元", order.amount)));
+        }
+
         protected override void OnOpen()
         {
             contextDispatcher.Dispatch(RedGiftEvents.BagInfoReq);
+            contextDispatcher.Dispatch(RedGiftEvents.ExchangeHistoryReq);
         }
 
+        /// <summary>
+        /// An empty or non-positive amount is named in a notice and nothing is sent.
+        /// </summary>
         private void OnSubmitButtonClick()
         {
             double amount;
-            string error = null;
             if (!double.TryParse(amountInput.text, out amount) || amount <= 0)
             {
-                error = R.strings.exchange_amount_error;
-            }
-            else if (string.IsNullOrWhiteSpace(accountInput.text))
-            {
-                error = R.strings.exchange_account_error;
-            }
-            else if (string.IsNullOrWhiteSpace(realNameInput.text))
-            {
-                error = R.strings.exchange_real_name_error;
-            }
-            else if (string.IsNullOrWhiteSpace(phoneInput.text))
-            {
-                error = R.strings.exchange_phone_error;
-            }
-            if (error != null)
-            {
-                contextDispatcher.Dispatch(RedGiftEvents.Notice, error);
+                contextDispatcher.Dispatch(RedGiftEvents.Notice, R.strings.exchange_amount_error);
                 return;
             }
-
-            CsRedGiftExchange exchange = new CsRedGiftExchange();
-            exchange.amount = amount;
-            exchange.account = accountInput.text.Trim();
-            exchange.realName = realNameInput.text.Trim();
-            exchange.phone = phoneInput.text.Trim();
-            contextDispatcher.Dispatch(RedGiftEvents.ExchangeGemReq, exchange);
+            contextDispatcher.Dispatch(RedGiftEvents.ExchangeGemOnlyAmountReq, amount);
         }
 
         private void OnCloseButtonClick()

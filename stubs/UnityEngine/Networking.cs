@@ -2,6 +2,7 @@
 // HttpClient; completion is delivered on the main thread in the next frame step after the reply arrives.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -103,9 +104,17 @@ namespace UnityEngine.Networking
             return op;
         }
 
-        /// <summary>Called once per frame: finishes the requests whose reply has arrived.</summary>
+        /// <summary>
+        /// Called once per frame: finishes the requests whose reply has arrived. Frames run faster
+        /// than real time here, so a frame first waits (up to 10 s) for the replies in flight: a
+        /// reply reaches the game in the frame after its request, however fast the frames go.
+        /// </summary>
         internal static void Poll()
         {
+            Task[] inFlight;
+            lock (pending) inFlight = pending.Select(p => (Task) p.task).ToArray();
+            try { Task.WaitAll(inFlight, TimeSpan.FromSeconds(10)); }
+            catch (AggregateException) { }
             List<(UnityWebRequestAsyncOperation op, Task<HttpResponseMessage> task)> done;
             lock (pending) { done = pending.FindAll(p => p.task.IsCompleted); pending.RemoveAll(p => p.task.IsCompleted); }
             foreach (var (op, task) in done)
