@@ -38,7 +38,7 @@ public class HostSession
             case "click":
                 output = With<Button>(rest, button =>
                 {
-                    if (!button.interactable) return $"not interactable: {rest}";
+                    if (!button.IsInteractable()) return $"not interactable: {rest}";
                     button.onClick.Invoke();
                     return "";
                 });
@@ -47,6 +47,7 @@ public class HostSession
                 var toggleArgs = rest.Split(' ');
                 output = With<Toggle>(toggleArgs[0], toggle =>
                 {
+                    if (!toggle.IsInteractable()) return $"not interactable: {toggleArgs[0]}";
                     toggle.isOn = toggleArgs.Length > 1 && toggleArgs[1] == "on";
                     return "";
                 });

@@ -19,15 +19,15 @@ public class CoinAddMediator : BasedMediator
         view.SetAddCoinNumberText(gameOptions.adAddCoin);
         view.closeButton.onClick.AddListener(() =>
         {
-            view.Hide();
+            view.Close();
         });
 
         view.AddCoinButton.onClick.AddListener(() =>
         {
-            // The panel hides right after the request is dispatched, without waiting for the coins
-            // to arrive.
+            // The panel closes right after the request is dispatched, without waiting for the coins
+            // to arrive; closing pops it, so the panel below takes input again.
             dispatcher.Dispatch(NotificationType.PlayerAddCoinReq);
-            view.Hide();
+            view.Close();
         });
     }
 }
