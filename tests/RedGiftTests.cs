@@ -164,7 +164,7 @@ public class RedGiftTests
     }
 
     [Fact]
-    public void WechatConnectRunsTheClientChainAndEndsInTheConnectionInfoOfProvider7()
+    public void WechatButtonRunsTheClientChainAndEndsInTheConnectionInfoOfProvider7()
     {
         using var stand = new Stand();
         using var game = new TestGame();
@@ -173,8 +173,9 @@ public class RedGiftTests
         PsSocialUserConnection info = null;
         dispatcher.AddListener(RedGiftEvents.SocialUserConnectionInfo, e => info = (PsSocialUserConnection) e.data);
 
-        dispatcher.Dispatch(RedGiftEvents.SocialAuthorizeReq);
+        game.Do("click AltalixHall/redGiftButton", "click RedGift/withdrawView/wechatButton");
         Until(game, () => info != null);
+        Assert.Contains($"wechatButton [button]\n        Text \"{Environment.UserName}\"", game.Show());
         var log = game.TakeLog();
         foreach (var step in new[] {"[WeChat] SendAuth", "[WeChat] access_token", "[WeChat] userinfo", "SendMessage account_connectSocial"})
             Assert.Contains(step, log);

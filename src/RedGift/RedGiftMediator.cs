@@ -5,7 +5,7 @@ namespace RedGift
 {
     /// <summary>
     /// Opens the accept popup for a waiting packet when the game allows it, and the withdraw popup
-    /// for a signed-in account; keeps the withdraw popup's balance current.
+    /// for a signed-in account; keeps the withdraw popup's balance and WeChat account current.
     /// </summary>
     public class RedGiftMediator : EventMediator
     {
@@ -23,6 +23,8 @@ namespace RedGift
             dispatcher.AddListener(RedGiftEvents.ExchangeGemOpenReq, OnExchangeGemOpenReq);
             dispatcher.AddListener(RedGiftEvents.BagInfo, OnBagInfo);
             dispatcher.AddListener(RedGiftEvents.ExchangeHistory, OnExchangeHistory);
+            dispatcher.AddListener(RedGiftEvents.SocialUserConnectionInfo,
+                e => view.withdrawView.SetWechatUser((PsSocialUserConnection)e.data));
         }
 
         /// <summary>

@@ -9,7 +9,8 @@ namespace RedGift
 {
     /// <summary>
     /// Popup to withdraw cash from the balance: an amount, checked against the balance by
-    /// RedGiftManager before it is sent, and the list of earlier withdrawals.
+    /// RedGiftManager before it is sent, the list of earlier withdrawals, and the WeChat account
+    /// to be paid (its button connects one and then shows its nickname).
     /// </summary>
     public class WithdrawView : RedGiftBaseView
     {
@@ -26,9 +27,12 @@ namespace RedGift
 
         [SerializeField] private Button closeButton;
 
+        [SerializeField] private Button wechatButton;
+
         public void Init()
         {
             submitButton.onClick.AddListener(OnSubmitButtonClick);
+            wechatButton.onClick.AddListener(() => contextDispatcher.Dispatch(RedGiftEvents.SocialAuthorizeReq));
             closeButton.onClick.AddListener(OnCloseButtonClick);
         }
 
@@ -40,6 +44,11 @@ namespace RedGift
         public void SetHistory(List<PsRedGiftExchangeOrder> orders)
         {
             historyText.text = string.Join("\n", orders.Select(order => string.Format("{0:N}元", order.amount)));
+        }
+
+        public void SetWechatUser(PsSocialUserConnection connection)
+        {
+            wechatButton.GetComponentInChildren<Text>().text = connection.nickname;
         }
 
         protected override void OnOpen()
