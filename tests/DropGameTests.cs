@@ -17,7 +17,7 @@ public class DropGameTests
     /// between a 1 below, a 2 on its left and a 3 on its right, so any number the first rule
     /// draws (1 to 3) merges; nothing merges before.
     /// </summary>
-    const string MergeBoard = "{'num':3,'col':0,'row':0},{'num':1,'col':1,'row':0},{'num':2,'col':2,'row':0},"
+    internal const string MergeBoard = "{'num':3,'col':0,'row':0},{'num':1,'col':1,'row':0},{'num':2,'col':2,'row':0},"
                               + "{'num':2,'col':0,'row':1},{'num':3,'col':2,'row':1}";
 
     /// <summary>Column 0 holds six blocks of 5 and 6, above what the rule for 6 draws (1 to 4): one more fills it.</summary>
@@ -27,7 +27,7 @@ public class DropGameTests
     static string NewDir() => Path.Combine(Path.GetTempPath(), "drop-test-" + Guid.NewGuid().ToString("N"));
 
     /// <summary>A saved player (fields of Altalix.PlayerData) with this board and score.</summary>
-    static string Saved(string player, string blocks = "", long score = 0)
+    internal static string Saved(string player, string blocks = "", long score = 0)
     {
         var dir = NewDir();
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
@@ -62,14 +62,15 @@ public class DropGameTests
         game.Do($"down {304 + 118 * col} {547 + 118 * row}", $"up {304 + 118 * col} {547 + 118 * row}", "wait 1");
     }
 
-    /// <summary>Writes one setting into the demo profile of the game's Resources for the duration.</summary>
-    sealed class Setting : IDisposable
+    /// <summary>Writes settings into a profile's file (demo by default) of the game's Resources for the duration.</summary>
+    internal sealed class Setting : IDisposable
     {
-        readonly string file = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Config", "application-demo.properties");
+        readonly string file;
         readonly string text;
 
-        public Setting(string line)
+        public Setting(string line, string profile = "demo")
         {
+            file = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Config", $"application-{profile}.properties");
             text = File.ReadAllText(file);
             File.WriteAllText(file, text + "\n" + line + "\n");
         }

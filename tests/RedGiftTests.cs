@@ -16,18 +16,13 @@ using Xunit;
 /// </summary>
 public class RedGiftTests
 {
-    /// <summary>Three blocks around column 1 that a dropped block merges with (see DropGameTests).</summary>
-    const string MergeBoard = "{'num':3,'col':0,'row':0},{'num':1,'col':1,'row':0},{'num':2,'col':2,'row':0},"
-                              + "{'num':2,'col':0,'row':1},{'num':3,'col':2,'row':1}";
-
     /// <summary>
     /// The debug settings in the game's Resources point at a free port for the duration, with
     /// more lines if given, and the server listens there unless it is down.
     /// </summary>
     sealed class Stand : IDisposable
     {
-        readonly string file = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Config", "application-debug.properties");
-        readonly string text;
+        readonly DropGameTests.Setting setting;
         public readonly Server server;
 
         public Stand(bool up = true, string more = "")
@@ -36,8 +31,7 @@ public class RedGiftTests
             probe.Start();
             var port = ((IPEndPoint) probe.LocalEndpoint).Port;
             probe.Stop();
-            text = File.ReadAllText(file);
-            File.WriteAllText(file, $"{text}\nred-gift.service-url=http://127.0.0.1:{port}/api/messages\n{more}\n");
+            setting = new DropGameTests.Setting($"red-gift.service-url=http://127.0.0.1:{port}/api/messages\n{more}", "debug");
             // A new process holds no token, plays no quiz and has counted no give-ups.
             AccessTokenHolder.accessToken = null;
             Player.playing = false;
@@ -55,7 +49,7 @@ public class RedGiftTests
         public void Dispose()
         {
             server?.Stop();
-            File.WriteAllText(file, text);
+            setting.Dispose();
             AccessTokenHolder.accessToken = null;
         }
     }
@@ -80,12 +74,8 @@ public class RedGiftTests
     /// <summary>Boots with the merge board saved, waits for the sign-in if the server is up, starts and drops into column 1.</summary>
     static TestGame Merged(Stand stand)
     {
-        var dir = Path.Combine(Path.GetTempPath(), "red-gift-test-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.SetString("PlayerData", $"{{'level':10,'currentGameData':{{'score':0,'blocks':[{MergeBoard}]}}}}".Replace('\'', '"'));
         AccessTokenHolder.accessToken = null;
-        var game = new TestGame(dir);
+        var game = new TestGame(DropGameTests.Saved("'level':10", DropGameTests.MergeBoard));
         if (stand.server != null) Until(game, () => SignedIn(game));
         game.Do("click AltalixHall/startButton", "click AltalixGame/tapToPlayPanel/Button", "down 422 1400", "up 422 1400", "wait 2.5");
         return game;
