@@ -10,11 +10,12 @@ public static partial class SceneBuilder
 {
     /// <summary>
     /// One member object with an Image per band member type; the full-coin mark and the band badge
-    /// carry art, so that they show.
+    /// carry art, so that they show. The music toggle is placed on: every start plays at full volume.
     /// </summary>
     static void LayOutHallPanelView(GameObject view)
     {
         var hall = view.GetComponent<HallPanelView>();
+        hall.MusicToggle.isOn = true;
         Object.DestroyImmediate(hall.BandMemberObjects[0].memberObject);
         hall.BandMemberObjects = Enum.GetValues(typeof(BandMemberType)).Cast<BandMemberType>().Select(type => new BandMemberObjectDef
             {numberType = type, memberObject = Child("Member" + type, view.transform, typeof(Image))}).ToArray();

@@ -126,6 +126,7 @@ public class AppContext : MVCSContext
         
         // 调试窗口
         mediationBinder.Bind<DebugView>().To<DebugMediator>();
+        injectionBinder.Bind<GSLogReportTests>().ToSingleton();
 
 
         

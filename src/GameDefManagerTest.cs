@@ -22,10 +22,11 @@ public class GameDefManagerTest : MonoBehaviour
     {
         var mainCamera = GameObject.FindWithTag("MainCamera");
 
-        // Both lookups need the StrangeIoC context already launched, so this script must start
+        // The lookups need the StrangeIoC context already launched, so this script must start
         // after the context view has woken.
         gameDefManager = StrangeIocUtils.GetInstance<GameDefManager>();
         eventDispatcher = StrangeIocUtils.GetInstance<IEventDispatcher>(strange.extensions.context.api.ContextKeys.CONTEXT_DISPATCHER);
+        GSLogReportTests = StrangeIocUtils.GetInstance<GSLogReportTests>();
 
         if (Canvas != null)
         {
@@ -97,8 +98,6 @@ public class GameDefManagerTest : MonoBehaviour
         }
         if (GUI.Button(new Rect(x += stepX, y += stepY, width, height), "Test Ads Event"))
         {
-            // GSLogReportTests is a property that nothing here assigns, so it must be set before
-            // this button is pressed.
             GSLogReportTests.TestAds();
         }
         GUI.Button(new Rect(x += stepX, y += stepY, width, height), "Show Ads");

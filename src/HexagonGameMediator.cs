@@ -26,8 +26,11 @@ public class HexagonGameMediator : BasedMediator
 
     void OnPlayerDataChanged(strange.extensions.dispatcher.eventdispatcher.api.IEvent payload)
     {
-        // The payload must be HexagonData, or this cast throws.
-        var data = (HexagonData) payload.data;
+        // Only a HexagonData payload is for this board; the quiz sends its Player on this event.
+        if (!(payload.data is HexagonData data))
+        {
+            return;
+        }
         view.SetCoin(data.coin);
         view.SetBeginLevel(data.level);
         // The right-hand label always shows the following level, so level 4 displays 4 and 5.

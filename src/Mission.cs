@@ -18,7 +18,7 @@ public class Mission
 	{
 		get
 		{
-			return MissionType.Training.ToString();
+			return type.ToString();
 		}
 	}
 

@@ -325,6 +325,7 @@ public class MissionPanelMediator : BasedMediator
     {
         var mission = (Mission) payload.data;
         view.titleText.text = mission.titleText;
+        view.SetCoinText(playerManager.player.coin.ToString());
         view.SetSkinId((int)mission.type);
     }
 

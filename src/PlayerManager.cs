@@ -71,6 +71,7 @@ public class PlayerManager
         if (_player != null && AddCoinRecovery0(_player))
         {
             dispatcher.Dispatch(NotificationType.PlayerDataChanged, _player);
+            SavePlayer();
         }
     }
 

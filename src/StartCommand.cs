@@ -29,6 +29,8 @@ public class StartCommand : EventCommand
 
         // 加载用户数据
         dispatcher.Dispatch(NotificationType.PlayerDataLoadReq);
+        // The login is reported once the player data is loaded.
+        dispatcher.Dispatch(NotificationType.GameStarted);
 
         Debug.Log($"[Start] StartCommand Initialized.");
     }

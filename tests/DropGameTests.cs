@@ -86,6 +86,7 @@ public class DropGameTests
         foreach (var command in new[] {"[DropGame] DropGameCommand", "[Setting] SettingCommand", "[Mission] MissionCommand", "[Hall] Command",
                      "[Player] Command", "[Band] Command", "[HexagonGame] HexagonGameCommand", "[Sdk] Command", "[Start] StartCommand"})
             Assert.Contains(command + " Initialized.", log);
+        Assert.Contains("[Sdk] ReportLogin", log);
 
         var hall = game.Show();
         Assert.Contains("bestScoreText \"最高分: 40\"", hall);
@@ -103,6 +104,8 @@ public class DropGameTests
         {
             Drop(game, 4);
             Assert.Contains("4,0=", Board());
+            // A new install's volume is 0, the hall's sound toggle off.
+            Assert.Contains("on EffectSource volume 0", game.TakeLog());
             Assert.Equal(0, Save().exp);
             Assert.Equal(0, Save().currentGameData.score);
 
@@ -163,6 +166,7 @@ public class DropGameTests
             Assert.DoesNotContain("AltalixGamePaused", restarted);
             Assert.DoesNotContain("BlockView", restarted);
             Assert.Contains("scoreText \"0\"", restarted);
+            Assert.Equal("", Board());
 
             game.Do("click AltalixGame/tapToPlayPanel/Button", "click AltalixGame/pauseButton", "click AltalixGamePaused/homeButton");
             Assert.Contains("startButton [button]", game.Show());
@@ -202,10 +206,10 @@ public class DropGameTests
             game.Do("wait 1.5");
             Assert.DoesNotContain("AltalixGameEnd", game.Show());
             Assert.DoesNotContain("Rewarded", game.Show());
+            Assert.Equal(new[] {0, 1, 2}, Save().currentGameData.blocks.Where(b => b.col == 0).Select(b => b.row));
             game.Do("click AltalixGame/tapToPlayPanel/Button");
             Drop(game, 3);
             Assert.StartsWith("0,0=5 3,0=", Board());
-            Assert.Equal(new[] {0, 1, 2}, Save().currentGameData.blocks.Where(b => b.col == 0).Select(b => b.row));
         }
     }
 
@@ -231,6 +235,10 @@ public class DropGameTests
         Tap(game, 1, 0);
         Assert.Equal("3,0=3", Board());
         Assert.Equal(2, Save().prop4Count);
+
+        // The falling block, in column 2 since the start, lands where the minimum hammer emptied.
+        Drop(game, 2);
+        Assert.Contains("Block at target pos 2, 0", game.TakeLog());
     }
 
     [Fact]
@@ -240,7 +248,8 @@ public class DropGameTests
         game.Do("click AltalixHall/prizeWheelButton");
         Assert.Contains("AltalixPrizeWheel", game.Show());
 
-        game.Do("click AltalixPrizeWheel/playButton", "wait 3.5");
+        // A press while the wheel turns draws nothing more.
+        game.Do("click AltalixPrizeWheel/playButton", "click AltalixPrizeWheel/playButton", "wait 3.5");
         var save = Save();
         var items = JsonMapper.ToObject(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Resources", "Config", "metadata.json")))["prizeWheelItems"];
         var drawn = Enumerable.Range(0, items.Count).Single(i =>

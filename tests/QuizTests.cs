@@ -53,6 +53,7 @@ public class QuizTests
         using var game = new TestGame(null, "Hall");
         var options = Get<GameOptions>();
         var hall = game.Show();
+        Assert.Contains("MusicToggle [toggle on]", hall);
         Assert.Contains($"CoinNumberText \"{options.firstCoin + options.coinRecoveryValue}\"", hall);
         Assert.Contains($"DpNumberText \"{options.dpDailyTimes}\"", hall);
         Assert.Contains("CoinTimeText \"00:5", hall);
@@ -60,10 +61,10 @@ public class QuizTests
         Assert.DoesNotContain("BandCanBeUnlocked", hall);
         Assert.Contains("MemberCharacters <1001>\n    MemberDrum <2001>\n    MemberBass <3001>\n    MemberKeyboard <4001>", hall);
 
-        game.Do("toggle Hall/MusicToggle on");
-        Assert.Equal(1f, AudioPlayer.Instance.musicVolume);
         game.Do("toggle Hall/MusicToggle off");
         Assert.Equal(0f, AudioPlayer.Instance.musicVolume);
+        game.Do("toggle Hall/MusicToggle on");
+        Assert.Equal(1f, AudioPlayer.Instance.musicVolume);
 
         var coin = Me.coin;
         game.Do("click Hall/AddCoinButton");
@@ -87,6 +88,7 @@ public class QuizTests
         game.Do("click Hall/TrainingButton");
         var question = Get<MissionManager>().GetMission().question;
         var shown = game.Show();
+        Assert.Contains($"coinText \"{Me.coin}\"", shown);
         Assert.Equal(4, question.options.Length);
         foreach (var option in question.options) Assert.Contains($"[button] <OptionIdleSprite>\n      Text \"{option.name}\"", shown);
         Assert.Contains($"play {question.answerSong.resPath} on MusicSource", game.TakeLog());
@@ -128,6 +130,7 @@ public class QuizTests
         var coin = Me.coin;
         game.Do("click Hall/DeathButton");
         Assert.Contains($"ProgressText \"1 / {options.dpMaxLevel}\"", game.Show());
+        Assert.Contains("titleText \"Death\"", game.Show());
         Answer(game, true);
         Assert.Contains("Buttons\n        NextButton [button]\n        BackButton [button]", game.Show());
         game.Do(Result("NextButton"));
@@ -226,6 +229,7 @@ public class QuizTests
         Me.coinRecoveryReadyAt = DateTime.Now;
         game.Do("wait 1");
         Assert.Equal(coin + options.coinRecoveryValue, Me.coin);
+        Assert.Equal(Me.coin, Get<PlayerManager>().LoadPlayerData().coin);
         Assert.InRange(Me.coinRecoveryReadyAt - DateTime.Now, TimeSpan.FromSeconds(options.coinRecoveryPeriodTime - 2), TimeSpan.FromSeconds(options.coinRecoveryPeriodTime));
         Assert.Contains($"CoinNumberText \"{Me.coin}\"", game.Show());
 

@@ -156,7 +156,7 @@ public class RedGiftTests
     public void WechatButtonRunsTheClientChainAndEndsInTheConnectionInfoOfProvider7()
     {
         using var stand = new Stand();
-        using var game = new TestGame();
+        var game = new TestGame();
         Until(game, () => SignedIn(game));
         var dispatcher = StrangeIocUtils.GetContextDispatcher();
         PsSocialUserConnection info = null;
@@ -171,6 +171,15 @@ public class RedGiftTests
         Assert.Equal("7", info.providerId);
         Assert.Equal(Environment.UserName, info.nickname);
         Assert.Equal(info.providerUserId, (string) stand.account.connections["7"]["providerUserId"]);
+        game.Dispose();
+
+        // At the next start the sign-in brings the connection back while the popup is closed.
+        AccessTokenHolder.accessToken = null;
+        using var again = new TestGame(game.saveDir);
+        Until(again, () => SignedIn(again));
+        again.Do("wait 0.5", "click AltalixHall/redGiftButton");
+        Assert.Contains($"wechatButton [button]\n        Text \"{Environment.UserName}\"", again.Show());
+        Assert.DoesNotContain("[Exception]", again.TakeLog());
     }
 
     [Fact]

@@ -66,8 +66,9 @@ public class ToolsTests
         {
             using var game = new TestGame();
             game.TakeLog();
-            game.Do("gui sdk", "gui 玩家等级", "gui I18n", "gui BeanUtils", "gui BeanUtils2");
+            game.Do("gui sdk", "gui 玩家等级", "gui I18n", "gui BeanUtils", "gui BeanUtils2", "gui Test Ads Event");
             var log = game.TakeLog();
+            Assert.DoesNotContain("[Exception]", log);
             Assert.Contains("[Sdk] ReportLogin", log);
             Assert.Contains("level = -100, levelDef = PlayerLevelDef{LevelUpExp=3, id=1}", log);
             Assert.Contains("level = 10, levelDef = PlayerLevelDef{LevelUpExp=42, id=10}", log);
@@ -107,9 +108,11 @@ public class ToolsTests
     {
         using (var game = InDropGameWithDebugPanel())
         {
-            // The drop goes into column 0: column 2, which Game Die fills, may merge with the falling block.
-            game.Do("click Debug/ButtonGroup1/Game Die", "click Debug/closeButton", "down 304 1200", "up 304 1200", "wait 1");
-            Assert.Contains("Game End", game.TakeLog());
+            // The falling block, steered to column 0, is not let into column 2, which Game Die fills.
+            game.Do("click Debug/ButtonGroup1/Game Die", "click Debug/closeButton", "down 304 1200", "drag 540 1200", "up 540 1200", "wait 1");
+            var log = game.TakeLog();
+            Assert.Contains("Block at target pos 0, 0", log);
+            Assert.Contains("Game End", log);
             Assert.Contains("AltalixGameEnd", game.Show());
         }
         using (var game = InDropGameWithDebugPanel())
@@ -152,6 +155,11 @@ public class ToolsTests
 
         game.Do("click HexagonGame/RefreshButton");
         Assert.Equal(2, cells.childCount);
+
+        // The quiz's coin tick sends its Player, which the board leaves alone.
+        StrangeIocUtils.GetInstance<PlayerManager>().player.coinRecoveryReadyAt = System.DateTime.Now;
+        game.Do("wait 1");
+        Assert.DoesNotContain("[Exception]", game.TakeLog());
     }
 
     [Fact]

@@ -145,13 +145,16 @@ namespace Altalix {
         }
 
         /// <summary>
-        /// Merges and removals change column heights, so the falling block's target position is
-        /// recomputed here.
+        /// Merges and removals change column heights, so the falling block's target row and
+        /// position are recomputed here. A column that has filled keeps the old target.
         /// </summary>
         void OnGamingTableBlockChanged() {
             if (shootingBlock) {
                 var targetRow = GetHighestRowToShoot(shootingBlock.targetCol);
-                shootingBlock.targetPosition = GetBlockPos(shootingBlock.targetCol, targetRow);
+                if (targetRow != -1) {
+                    shootingBlock.targetRow = targetRow;
+                    shootingBlock.targetPosition = GetBlockPos(shootingBlock.targetCol, targetRow);
+                }
             }
             eventDispatcher.Dispatch(AltalixEventType.GamingTableBlockChanged);
         }
@@ -249,7 +252,7 @@ namespace Altalix {
 
         /// <summary>
         /// Clears rows 3 to 6 in every column, keeping rows 0 to 2. blocks.Remove bypasses
-        /// RemoveBlock, so no GamingBlockRemoved events fire and nothing is saved here.
+        /// RemoveBlock, so no GamingBlockRemoved events fire; the board is saved once at the end.
         /// </summary>
         public void Revive() {
             int removeRow = 4;
@@ -262,6 +265,7 @@ namespace Altalix {
                 }
             }
             SetState(DropGameState.TouchToPlay);
+            UpdateGameData();
         }
 
         public void Restart() {
@@ -269,6 +273,7 @@ namespace Altalix {
             UpdateNextBlockNum();
             SetState(DropGameState.TouchToPlay);
             eventDispatcher.Dispatch(AltalixEventType.GamingScoreChanged, _score);
+            UpdateGameData();
         }
 
         /// <summary>
@@ -390,9 +395,9 @@ namespace Altalix {
                     return;
                 }
                 var row = GetHighestRowToShoot(col);
-                // A column whose lowest empty cell is above the block's current height is
-                // rejected, so the block never moves sideways into a stack.
-                if (GetBlockY(row) > shootingBlock.localPosition.y) {
+                // A full column, or one whose lowest empty cell is above the block's current
+                // height, is rejected, so the block never moves sideways into a stack.
+                if (row == -1 || GetBlockY(row) > shootingBlock.localPosition.y) {
                     return;
                 }
                 shootingBlock.targetCol = col;

@@ -40,6 +40,9 @@ namespace Altalix
             dispatcher.AddListener(AltalixEventType.PrizeWheelDraw, OnPrizeWheelDraw);
             dispatcher.AddListener(AltalixEventType.SettingSetSoundReq, OnSettingSetSoundReq);
             dispatcher.AddListener(AltalixEventType.SettingGetSoundReq, SendSoundInfo);
+            // The saved volume applies to the drop game's sounds, all effects, from the start; the
+            // music is the quiz hall's, which starts at full volume.
+            AudioPlayer.Instance.effectVolume = settingManager.volume;
 
             Debug.Log("[DropGame] DropGameCommand Initialized.");
         }

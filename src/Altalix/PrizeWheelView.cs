@@ -33,6 +33,9 @@ namespace Altalix {
             itemViews = turnTable.GetComponentsInChildren<TurnTableItemView>();
             
             playButton.onClick.AddListener(() => {
+                if (_isRotating) {
+                    return;
+                }
                 eventDispatcher.Dispatch(EventType.StartDraw);
             });
             closeButton.onClick.AddListener(() => {
@@ -100,6 +103,7 @@ namespace Altalix {
         }
 
         void AfterRotate() {
+            _isRotating = false;
         }
 
         private float _initRotateSpeed = 800.0f;

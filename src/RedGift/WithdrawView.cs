@@ -48,7 +48,8 @@ namespace RedGift
 
         public void SetWechatUser(PsSocialUserConnection connection)
         {
-            wechatButton.GetComponentInChildren<Text>().text = connection.nickname;
+            // The sign-in may bring the connection back while the popup is closed.
+            wechatButton.GetComponentInChildren<Text>(true).text = connection.nickname;
         }
 
         protected override void OnOpen()

@@ -120,7 +120,8 @@ namespace UnityEngine.Networking
             foreach (var (op, task) in done)
             {
                 op.webRequest.Complete(task);
-                op.Finish();
+                // The engine logs a completion callback's exception and goes on.
+                try { op.Finish(); } catch (Exception e) { Debug.LogException(e); }
             }
         }
 
