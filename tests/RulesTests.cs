@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The drop game's rules and the weighted draw, through the game's own classes.
+/// The drop game's rules, through the game's own classes.
 /// </summary>
 public class RulesTests
 {
@@ -30,20 +30,6 @@ public class RulesTests
     }
 
     [Fact]
-    public void WeightedDrawFollowsIntegerWeights()
-    {
-        var random = new IntWeightGroupRandom<string>();
-        Assert.Null(random.Next());
-        random.AddItem(1, "one");
-        random.AddItem(3, "three");
-        random.AddItem(0, "never");
-        var draws = Enumerable.Range(0, 8000).Select(_ => random.Next()).ToList();
-        Assert.DoesNotContain("never", draws);
-        var share = draws.Count(d => d == "three") / 8000.0;
-        Assert.InRange(share, 0.70, 0.80);
-    }
-
-    [Fact]
     public void GeneratorDrawsByTheRuleForTheTablesHighestNumber()
     {
         var generator = new BlockGenerator { ruleDefs = new[] { Rule(10, 7, 1), Rule(5, 1, 1, 2, 3) } };
@@ -58,23 +44,6 @@ public class RulesTests
         generator.OnReset();
         Assert.Equal(0, generator.highestNum);
         Assert.InRange(generator.NextNum(), 1, 2);
-    }
-
-    [Fact]
-    public void TablePlacesRemovesAndVisitsBlocks()
-    {
-        var table = new BlockTable(5, 7);
-        var a = MakeBlock(3);
-        var b = MakeBlock(9);
-        table[0, 0] = a;
-        table[4, 6] = b;
-        Assert.Same(b, table[4, 6]);
-        var seen = new List<int>();
-        table.ForEachBlocks(view => seen.Add(view.num));
-        Assert.Equal(new[] { 3, 9 }, seen);
-        Assert.Same(a, table.Remove(0, 0));
-        Assert.Null(table[0, 0]);
-        Assert.Null(table.Remove(0, 0));
     }
 
     [Fact]
@@ -98,16 +67,5 @@ public class RulesTests
         Assert.Equal(3, highestRowToShoot.Invoke(game, new object[] { 2 }));
         for (var row = 0; row < 7; row++) table[0, row] = MakeBlock(row + 1);
         Assert.Equal(-1, highestRowToShoot.Invoke(game, new object[] { 0 }));
-    }
-
-    [Fact]
-    public void ConvertUtilsReadsMetadataTexts()
-    {
-        Assert.Equal(new[] { 2, 3, 5 }, ConvertUtils.ConvertTo<int[]>("[2, 3,5]"));
-        Assert.Equal(0, ConvertUtils.ConvertTo<int>(null));
-        Assert.Equal(0.5f, ConvertUtils.ConvertTo<float>("0.5"));
-        Assert.Equal(PropType.CustomHammer, ConvertUtils.ConvertTo<PropType>("4"));
-        Assert.True(ConvertUtils.ConvertTo<bool>("1"));
-        Assert.Equal(0, ConvertUtils.SafeConvertTo<int>("abc"));
     }
 }

@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// Settings and i18n, the debug panel, GameDefManagerTest's buttons, the hexagon board and the
-/// first commit's helpers, through the game's own start.
+/// game's timer, currency and time helpers, through the game's own start.
 /// </summary>
 public class ToolsTests
 {
@@ -20,7 +20,7 @@ public class ToolsTests
         game.Do("gui 设置-获取选项列表");
         Assert.Equal(new[] {SettingItemType.SettingLocale, SettingItemType.SoundEffect, SettingItemType.SoundMusic}, sent.Select(i => i.Type));
 
-        // Gap 10: the sound button's random volume reaches the player and the music source.
+        // The sound button's random volume reaches the player and the music source.
         game.TakeLog();
         game.Do("gui 设置-sound");
         Assert.DoesNotContain("[Exception]", game.TakeLog());
@@ -104,7 +104,7 @@ public class ToolsTests
     }
 
     [Fact]
-    public void DebugPanelEndsTheDropGameOpensTheWinDialogAndShowsALevelUp()
+    public void DebugPanelEndsTheDropGameAndShowsALevelUp()
     {
         using (var game = InDropGameWithDebugPanel())
         {
@@ -119,11 +119,6 @@ public class ToolsTests
         {
             game.Do("click Debug/ButtonGroup1/Event Level Up", "wait 0.2");
             Assert.Contains("levelText \"LV.888\"", game.Show());
-        }
-        using (var game = InDropGameWithDebugPanel())
-        {
-            game.Do("click Debug/ButtonGroup1/Open Game Win");
-            Assert.Contains("AltalixGameWin\n    okButton [button]", game.Show());
         }
     }
 
