@@ -156,26 +156,29 @@ public class RedGiftTests
     public void WechatButtonRunsTheClientChainAndEndsInTheConnectionInfoOfProvider7()
     {
         using var stand = new Stand();
-        var game = new TestGame();
-        Until(game, () => SignedIn(game));
-        var dispatcher = StrangeIocUtils.GetContextDispatcher();
-        PsSocialUserConnection info = null;
-        dispatcher.AddListener(RedGiftEvents.SocialUserConnectionInfo, e => info = (PsSocialUserConnection) e.data);
+        string saveDir;
+        using (var game = new TestGame())
+        {
+            saveDir = game.saveDir;
+            Until(game, () => SignedIn(game));
+            var dispatcher = StrangeIocUtils.GetContextDispatcher();
+            PsSocialUserConnection info = null;
+            dispatcher.AddListener(RedGiftEvents.SocialUserConnectionInfo, e => info = (PsSocialUserConnection) e.data);
 
-        game.Do("click AltalixHall/redGiftButton", "click RedGift/withdrawView/wechatButton");
-        Until(game, () => info != null);
-        Assert.Contains($"wechatButton [button]\n        Text \"{Environment.UserName}\"", game.Show());
-        var log = game.TakeLog();
-        foreach (var step in new[] {"[WeChat] SendAuth", "[WeChat] access_token", "[WeChat] userinfo", "SendMessage account_connectSocial"})
-            Assert.Contains(step, log);
-        Assert.Equal("7", info.providerId);
-        Assert.Equal(Environment.UserName, info.nickname);
-        Assert.Equal(info.providerUserId, (string) stand.account.connections["7"]["providerUserId"]);
-        game.Dispose();
+            game.Do("click AltalixHall/redGiftButton", "click RedGift/withdrawView/wechatButton");
+            Until(game, () => info != null);
+            Assert.Contains($"wechatButton [button]\n        Text \"{Environment.UserName}\"", game.Show());
+            var log = game.TakeLog();
+            foreach (var step in new[] {"[WeChat] SendAuth", "[WeChat] access_token", "[WeChat] userinfo", "SendMessage account_connectSocial"})
+                Assert.Contains(step, log);
+            Assert.Equal("7", info.providerId);
+            Assert.Equal(Environment.UserName, info.nickname);
+            Assert.Equal(info.providerUserId, (string) stand.account.connections["7"]["providerUserId"]);
+        }
 
         // At the next start the sign-in brings the connection back while the popup is closed.
         AccessTokenHolder.accessToken = null;
-        using var again = new TestGame(game.saveDir);
+        using var again = new TestGame(saveDir);
         Until(again, () => SignedIn(again));
         again.Do("wait 0.5", "click AltalixHall/redGiftButton");
         Assert.Contains($"wechatButton [button]\n        Text \"{Environment.UserName}\"", again.Show());
