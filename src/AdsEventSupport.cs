@@ -84,7 +84,7 @@ public abstract class AdsEventSupport
     /// <summary>
     /// Only the first close per context is broadcast.
     /// </summary>
-    private void OnAdClosed(AdsShowType showType)
+    protected void OnAdClosed(AdsShowType showType)
     {
         var adContext = GetAdContext(showType);
         if (adContext != null)

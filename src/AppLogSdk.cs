@@ -5,7 +5,11 @@ public class AppLogSdk : SdkLike {
     private AppLogSdkOperations _operations;
 
     public AppLogSdk() {
-        _operations = new AppLogSdkAndroid();
+        if (Application.platform == RuntimePlatform.Android) {
+            _operations = new AppLogSdkAndroid();
+        } else {
+            _operations = new AppLogSdkNull();
+        }
     }
     
     public void onInitSDK(string aid, string channelID) {

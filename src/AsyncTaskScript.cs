@@ -29,7 +29,11 @@ public class AsyncTaskScript : MonoBehaviour
             // Kept across scene loads so that running coroutines are not stopped when the scene
             // changes.
             DontDestroyOnLoad(gameObject);
-            _instance = gameObject.GetComponent<AsyncTaskScript>() ?? gameObject.AddComponent<AsyncTaskScript>();
+            _instance = gameObject.GetComponent<AsyncTaskScript>();
+            if (_instance == null)
+            {
+                _instance = gameObject.AddComponent<AsyncTaskScript>();
+            }
 
             return _instance;
         }
@@ -43,7 +47,7 @@ internal class SimpleTaskScheduler
     public void Schedule(System.Action task, float delay)
     {
         float nowTime = Time.realtimeSinceStartup;
-        var scheduledTask = new ScheduledFutureTask(task, delay);
+        var scheduledTask = new ScheduledFutureTask(task, nowTime + delay);
         _queue.Add(scheduledTask);
     }
 

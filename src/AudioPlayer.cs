@@ -138,10 +138,10 @@ public class AudioPlayer : MonoBehaviour
         Debug.LogFormat("Load Resource uri. {0}", uri);
 
         // Decodes as MPEG whatever the extension; other formats may fail to decode.
-        UnityWebRequest request = UnityWebRequestMultimedia.GetAudioClip(uri, AudioType.MPEG);
+        using UnityWebRequest request = UnityWebRequestMultimedia.GetAudioClip(uri, AudioType.MPEG);
         yield return request.SendWebRequest();
 
-        if (request.isNetworkError)
+        if (request.isNetworkError || request.isHttpError)
         {
             Debug.LogErrorFormat("Load Resource Network Error. {0}", request.error);
             callback(null);
@@ -184,8 +184,13 @@ public class AudioPlayer : MonoBehaviour
     private void onLoadCompleted(AsyncOperation operation)
     {
         var request = ((UnityWebRequestAsyncOperation) operation).webRequest;
-        // Only network errors are caught; other failures still reach GetContent.
-        if (request.isNetworkError)
+        // A download that a later StartPlayMusic has overtaken is dropped.
+        if (request.url != _lastMusicRes)
+        {
+            request.Dispose();
+            return;
+        }
+        if (request.isNetworkError || request.isHttpError)
         {
             Debug.LogErrorFormat("Load Resource Network Error. {0}", request.error);
             PlayMusic(null);
@@ -195,5 +200,6 @@ public class AudioPlayer : MonoBehaviour
             AudioClip audioClip = DownloadHandlerAudioClip.GetContent(request);
             Loom.RunOnMainThread(() => { PlayMusic(audioClip); });
         }
+        request.Dispose();
     }
 }

@@ -83,7 +83,7 @@ public class GameDefManager
 	void InitializeEntityTable()
 	{
 		AddOption(typeof(BallDef), "cards");
-		AddOption(typeof(SongDef), "options");
+		AddOption(typeof(SongDef), "songs");
 
 		BuildData();
 		dump2();

@@ -30,13 +30,13 @@ public class GameDefManagerTest : MonoBehaviour
 
         if (Canvas != null)
         {
-            // The new button has no child object, so the Find("Text") below returns null unless
-            // something adds a "Text" child first.
+            // The new button gets a "Text" child for its label.
             var buttonGo = new GameObject("TestMissionButton", typeof(Button), typeof(RectTransform), typeof(Image));
+            new GameObject("Text", typeof(RectTransform), typeof(Text)).transform.SetParent(buttonGo.transform, false);
             buttonGo.GetComponent<RectTransform>().localScale = Vector3.one;
             buttonGo.transform.localScale = Vector3.one;
-            // Parented after scaling, so the scale is set before the canvas transform applies.
-            buttonGo.transform.SetParent(Canvas.transform);
+            // Parented keeping its local scale, so the canvas scale does not undo it.
+            buttonGo.transform.SetParent(Canvas.transform, false);
             var button = buttonGo.GetComponent<Button>();
             (button.transform.Find("Text").GetComponent<Text>()).text = "TestMission";
             button.onClick.AddListener(TestGetMissionStartBall);

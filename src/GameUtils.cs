@@ -103,12 +103,11 @@ public class GameUtils
     }
 
     /// <summary>
-    /// Every value is written as a JSON string, and an empty dictionary gives "{}".
+    /// Every value is written as a JSON string, escaped, and an empty dictionary gives "{}".
     /// </summary>
     public static string DictionaryToJson(IDictionary<string, string> dict)
     {
-        IEnumerable<string> entries = dict.Select(d => string.Format("\"{0}\": \"{1}\"", d.Key, d.Value));
-        return "{" + string.Join(",", entries) + "}";
+        return LitJson.JsonMapper.ToJson(dict);
     }
 
     public static string Capitialize(string s)
@@ -127,14 +126,14 @@ public class GameUtils
 
     /// <summary>
     /// Only 16 is special: it keeps hex characters 8 to 23 of the 32-character digest. Any other
-    /// length returns all 32.
+    /// length returns all 32, and null or empty input returns null.
     /// </summary>
     public static string Md5Encrypt(string input, int length)
     {
         string s = Md5Encrypt(input, new UTF8Encoding());
         if (length == 16)
         {
-            s = s.Substring(8, 16);
+            s = s?.Substring(8, 16);
         }
         return s;
     }
@@ -149,7 +148,7 @@ public class GameUtils
             return null;
         }
 
-        MD5 md5 = new MD5CryptoServiceProvider();
+        using MD5 md5 = new MD5CryptoServiceProvider();
 
         byte[] md5Data = md5.ComputeHash(encode.GetBytes(input));
         StringBuilder ret = new StringBuilder();

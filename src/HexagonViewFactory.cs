@@ -63,9 +63,9 @@ public class HexagonViewFactory
     /// </summary>
     public CellGroupView BuildGroupSingle(int num)
     {
-        var cellView = UnityEngine.Object.Instantiate(cellPrefab).GetComponent<CellView>();
-        cellView.num = num;
+        var cellData = new CellData {num = num};
         var groupView = UnityEngine.Object.Instantiate(cellGroupPrefab).GetComponent<CellGroupView>();
+        groupView.SetGroupData(new CellGroupData {type = BlockGroupShowType.Single, items = new[] {cellData}});
         return groupView;
     }
 

@@ -75,6 +75,11 @@ public class I18nSupportedMediator : EventMediator
 
     protected virtual void OnLocaleChanged(string locale) { }
 
+    private void OnDestroy()
+    {
+        LocaleChangedSupport = false;
+    }
+
     /**
      * 绑定文本标签自动包含国际化支持
      */

@@ -59,6 +59,11 @@ public class I18nedText : MonoBehaviour
         UpdateText();
     }
 
+    void OnDestroy()
+    {
+        eventDispatcher?.RemoveListener(NotificationType.Setting_LocaleChanged, OnLocaleChanged);
+    }
+
     private void UpdateText()
     {
         // A null message leaves the existing text unchanged.

@@ -94,11 +94,11 @@ class ToolScript : MonoBehaviour
 
     /// <summary>
     /// Completed handlers are removed after the loop, because removing them during it would break
-    /// the enumeration.
+    /// the enumeration; the loop runs over a copy, since a handler may add or cancel timers.
     /// </summary>
     void Update()
     {
-        foreach (var item in handlerList.Values)
+        foreach (var item in new List<MethodExeTool.InvokeHandler>(handlerList.Values))
         {
             item.AddTime(Time.deltaTime);
         }

@@ -47,12 +47,12 @@ public class Play800Sdk : SdkLike
     {
         try
         {
-            AndroidJavaObject currentActivity = getApplicationContext();
+            using AndroidJavaObject currentActivity = getApplicationContext();
 
             using (AndroidJavaClass cls_Context = new AndroidJavaClass("android.content.Context"))
             {
                 String ANDROID_ID = cls_Context.GetStatic<String>("TELEPHONY_SERVICE"); //"phone"                
-                AndroidJavaObject device_Id = currentActivity.Call<AndroidJavaObject>("getSystemService", ANDROID_ID);
+                using AndroidJavaObject device_Id = currentActivity.Call<AndroidJavaObject>("getSystemService", ANDROID_ID);
                 string device = device_Id.Call<string>("getDeviceId");
                 Debug.Log(device);
                 return device;
@@ -218,7 +218,7 @@ public class Play800Sdk : SdkLike
             url += "?";
             foreach (System.Collections.Generic.KeyValuePair<string, string> val in parameters)
             {
-                url += val.Key + "=" + val.Value + "&";
+                url += val.Key + "=" + Uri.EscapeDataString(val.Value) + "&";
             }
             url = url.Substring(0, url.Length - 1);
         }

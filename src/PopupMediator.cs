@@ -110,7 +110,7 @@ public class PopupMediator
        
 
         // 界面推栈
-        if (_panelStack.Count >= 1)
+        if (panel != null && _panelStack.Count >= 1)
         {
             _panelStack.Peek().OnPause();
         }

@@ -94,7 +94,7 @@ public class ProgressBar : UIBehaviour, ICanvasElement {
     {
         if(targetGraphic != null)
         {
-            targetGraphic.fillAmount = value;
+            targetGraphic.fillAmount = normalizedValue;
         }
     }
 

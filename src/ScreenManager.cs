@@ -63,7 +63,7 @@ public class ScreenManager {
         float settingRatio = 1f * canvasScaler.referenceResolution.x / canvasScaler.referenceResolution.y;
         canvasScaler.matchWidthOrHeight = deviceRatio > settingRatio ? 1f : 0f;
 
-        scaleFactor = canvasScaler.scaleFactor;
+        scaleFactor = canvasScaler.matchWidthOrHeight > 0 ? Screen.height / designHeight : Screen.width / designWidth;
     }
 
     private float ExtraIpadScale() {

@@ -64,8 +64,8 @@ public class ViewFactory : ViewRegistry
     }
 
     /// <summary>
-    /// An assigned prefab object wins over a resource path. The instance is not parented, and null
-    /// is returned if the prefab lacks a component of the definition's type.
+    /// An assigned prefab object wins over a resource path. The instance is not parented; if it
+    /// lacks a component of the definition's type, it is destroyed and null is returned.
     /// </summary>
     public object CreateViewWithPrefab(ViewDefinition viewDefinition)
     {
@@ -81,7 +81,13 @@ public class ViewFactory : ViewRegistry
         }
 
         var instance = UnityEngine.Object.Instantiate(prefabObj);
-        return instance.GetComponent(viewDefinition.type);
+        var view = instance.GetComponent(viewDefinition.type);
+        if (view == null)
+        {
+            UnityEngine.Object.Destroy(instance);
+            return null;
+        }
+        return view;
     }
 
     private object getViewInBeans(object name)

@@ -81,7 +81,10 @@ public class DropGameTests
     [Fact]
     public void StartInitializesEachCommandAndShowsTheHall()
     {
+        // The app-log SDK is on (a null backend off Android) and the red gift's hb-type is set.
+        using var setting = new Setting("social.app-log.state=1\nred-gift.hb-type=1");
         using var game = new TestGame(Saved("'bestScore':40"));
+        Assert.Equal(1, StrangeIocUtils.GetInstance<RedGift.RedGiftProperties>().hbType);
         var log = game.TakeLog();
         foreach (var command in new[] {"[DropGame] DropGameCommand", "[Setting] SettingCommand", "[Mission] MissionCommand", "[Hall] Command",
                      "[Player] Command", "[Band] Command", "[HexagonGame] HexagonGameCommand", "[Sdk] Command", "[Start] StartCommand"})
@@ -210,6 +213,15 @@ public class DropGameTests
             game.Do("click AltalixGame/tapToPlayPanel/Button");
             Drop(game, 3);
             Assert.StartsWith("0,0=5 3,0=", Board());
+        }
+
+        // A game saved with a full column ends at the first shot, with no block dropped.
+        using (var game = Play(Saved("", TallBoard + ",{'num':1,'col':0,'row':6}")))
+        {
+            game.Do("wait 1");
+            var end = game.Show();
+            Assert.Contains("AltalixGameEnd", end);
+            Assert.Equal(7, end.Split("BlockView").Length - 1);
         }
     }
 

@@ -52,6 +52,13 @@ public class ToolsTests
 
             game.Do("gui 设置-local-zhcn");
             Assert.Equal(zh, game.Show());
+
+            // Once the view is gone, its mediator no longer follows the locale.
+            Object.Destroy(game.session.uiRoot.transform.Find("I18nFoo").gameObject);
+            game.Do("wait 0.1");
+            game.TakeLog();
+            game.Do("gui 设置-local-en");
+            Assert.DoesNotContain("I18nFooMediator.OnLocaleChanged", game.TakeLog());
         }
         finally
         {
@@ -178,6 +185,15 @@ public class ToolsTests
         MethodExeTool.CancelInvoke(tick);
         game.session.Run(1);
         Assert.Equal(8, calls);
+
+        // A handler may schedule a timer while the timers run.
+        game.TakeLog();
+        MethodExeTool.InvokeHandler.Handler again = null;
+        again = () => { calls++; MethodExeTool.Invoke(again, 1); };
+        MethodExeTool.Invoke(again, 1);
+        game.session.Run(2.5f);
+        Assert.Equal(10, calls);
+        Assert.DoesNotContain("[Exception]", game.TakeLog());
     }
 
     [Fact]
@@ -202,6 +218,7 @@ public class ToolsTests
         Assert.Equal("900150983cd24fb0d6963f7d28e17f72", GameUtils.Md5Encrypt("abc"));
         Assert.Equal("3cd24fb0d6963f7d", GameUtils.Md5Encrypt("abc", 16));
         Assert.Null(GameUtils.Md5Encrypt(""));
+        Assert.Equal("{\"a\":\"say \\\"hi\\\"\\n\"}", GameUtils.DictionaryToJson(new Dictionary<string, string> {{"a", "say \"hi\"\n"}}));
         Assert.Equal(0, GameUtils.CompareVersion("1.2", "1.2.0"));
         Assert.Equal(1, GameUtils.CompareVersion("1.10", "1.9"));
         Assert.Equal(-1, GameUtils.CompareVersion("1.2", "1.2.1"));

@@ -332,6 +332,7 @@ namespace Altalix {
             }
             if (CheckEndGame()) {
                 Die();
+                return;
             }
 
             // Column -1 (the initial pointer column) or any out-of-range value falls back to

@@ -98,7 +98,7 @@ namespace Altalix {
         void UpdateVisuals() {
             // Only the minimum hammer shows a number block, and only if a texture exists for
             // blockNum; otherwise the block is hidden.
-            var tryShowBlock = propType == PropType.MinimumHammer;
+            var tryShowBlock = propType == PropType.MinimumHammer && _blockGraphic;
             if (tryShowBlock) {
                 var tex = MonoSingleton<AltalixSetting>.instance.GetNumberTexture(blockNum);
                 if (tex != null) {
@@ -109,9 +109,7 @@ namespace Altalix {
                 }
             }
 
-            // The block's visibility depends on whether the border exists, not the block, so a
-            // missing block with a border present throws.
-            if (_borderGraphic) {
+            if (_blockGraphic) {
                 _blockGraphic.SetActive(tryShowBlock);
             }
 

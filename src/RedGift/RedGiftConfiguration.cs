@@ -38,7 +38,7 @@ namespace RedGift
             // redGiftEnabled is true.
             var redGiftManager = injectionBinder.GetInstance<RedGiftManager>();
             // The listener is optional. Without it, PreShowAccept always allows and accept
-            // requests do nothing.
+            // requests open the packet at once.
             if (injectionBinder.GetBinding<RedGiftListenerLike>() != null)
             {
                 var gcGuarantee = injectionBinder.GetInstance<RedGiftListenerLike>();
@@ -64,8 +64,8 @@ namespace RedGift
                 props.redGiftEnabled = environment.GetProperty<int>("red-gift.enabled") == 1;
             }
 
-            // The Android meta-data value, or 2, is what ends up in hbType.
-            props.hbType = getHbType();
+            // The Android meta-data value wins; without it the setting, or 2, stays in hbType.
+            props.hbType = getHbType(props.hbType);
             props.runtimePlatform = GetRuntimePlatform();
             props.versionName = Application.version;
             Debug.Log("[RedGift] redGiftProperties = " + Mmo.ObjectUtils.ToStringReflection(props));
@@ -90,12 +90,12 @@ namespace RedGift
             return "windows";
         }
 
-        private static int getHbType()
+        private static int getHbType(int defaultHbType)
         {
-            // Missing, empty or non-numeric meta-data leaves the default of 2, and parse errors
-            // are swallowed.
+            // Missing, empty or non-numeric meta-data leaves the default, and parse errors are
+            // swallowed.
             string hbtype = Mmo.AndroidUtils.GetMetaDataValue("ball2k.hb-type");
-            int ihbtype = 2;
+            int ihbtype = defaultHbType;
             if (!string.IsNullOrEmpty(hbtype))
             {
                 try

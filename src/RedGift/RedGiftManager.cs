@@ -161,11 +161,15 @@ namespace RedGift
 
         private void OnAcceptReq()
         {
-            // With no listener, accepting does nothing. With one, the packet is opened only when
-            // the listener calls AfterAccept.
+            // With no listener, the packet is opened at once. With one, it is opened only when the
+            // listener calls AfterAccept.
             if (_redGiftListener != null)
             {
                 _redGiftListener.OnAcceptQuest(AfterAccept);
+            }
+            else
+            {
+                AfterAccept();
             }
         }
 
