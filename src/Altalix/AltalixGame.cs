@@ -177,14 +177,12 @@ namespace Altalix {
                     gameView.StartCoroutine(CheckAndShiftBlock());
                 }
                 else if (block.state == BlockState.AtTarget && currentPropType == PropType.CustomHammer) {
-                    // GetCoorByBlock returns (col, row), so `row` holds the column and `col` the
-                    // row here; RemoveBlock receives them in (col, row) order.
-                    var row = (int)(GetCoorByBlock(block).x);
-                    var col = (int)(GetCoorByBlock(block).y);
-                    if (row == -1 || col == -1) {
+                    var col = (int)(GetCoorByBlock(block).x);
+                    var row = (int)(GetCoorByBlock(block).y);
+                    if (col == -1 || row == -1) {
                         return;
                     }
-                    RemoveBlock(row, col).DoAnimDestroy();
+                    RemoveBlock(col, row).DoAnimDestroy();
                     playerManager.CostProp(currentPropType);
                     SetState(DropGameState.Playing);
                     gameView.StartCoroutine(CheckAndShiftBlock());
@@ -607,11 +605,11 @@ namespace Altalix {
                 }
             }
             if (blocksToMerge.Count > 0) {
-                var coorStrs = new List<Vector2>();
+                var coors = new List<Vector2>();
                 foreach (var item in blocksToMerge) {
-                    coorStrs.Add(GetCoorByBlock(item));
+                    coors.Add(GetCoorByBlock(item));
                 }
-                Debug.Log($"blocksToMerge: {ObjectUtils.NullSafeToString(coorStrs, true)}");
+                Debug.Log($"blocksToMerge: {ObjectUtils.NullSafeToString(coors, true)}");
                 // PlayMergeAnim removes the absorbed neighbours before its first yield, so they
                 // are already off the table when the next entry is checked. An entry removed that
                 // way has no coordinates and merges nothing.
