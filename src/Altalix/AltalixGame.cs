@@ -404,7 +404,7 @@ namespace Altalix {
                 shootingBlock.targetPosition = GetBlockPos(col, row);
                 // Only x snaps to the new column; the block keeps its height and keeps falling
                 // from there.
-                shootingBlock.localPosition = (Vector2)new Vector3(GetBlockX(col), shootingBlock.localPosition.y);
+                shootingBlock.localPosition = new Vector2(GetBlockX(col), shootingBlock.localPosition.y);
                 currentPointerOnCol = col;
             }
         }
@@ -714,10 +714,9 @@ namespace Altalix {
             }
             else {
                 var animTime = 0.01f;
-                var time = animTime;
                 // Without a shift, the wait shrinks as the chain grows: 0.05 s after the first
                 // pass, floored at 0.01 s from the fifth pass on.
-                time = (6 - sameTimeMerges) * animTime;
+                var time = (6 - sameTimeMerges) * animTime;
                 if (time < animTime) {
                     time = animTime;
                 }

@@ -109,7 +109,6 @@ namespace Altalix
         /// </summary>
         private void OnGameInfo()
         {
-            var game = this.game;
             // Drives the whole panel from game state; raised both by game events and when the view
             // is shown.
             switch (game.gameState)
