@@ -16,9 +16,9 @@ namespace Altalix {
             view.restartButton.onClick.AddListener(() => {
                 contextDispatcher.Dispatch(AltalixEventType.GameRestartOpenReq);
             });
-            view.soundToggle.onValueChanged.AddListener((arg0 => {
+            view.soundToggle.onValueChanged.AddListener((isOn => {
                 // Sound is sent as a float: 1 for on, 0 for off.
-                contextDispatcher.Dispatch(AltalixEventType.SettingSetSoundReq, arg0 ? 1.0f : 0.0f);
+                contextDispatcher.Dispatch(AltalixEventType.SettingSetSoundReq, isOn ? 1.0f : 0.0f);
             }));
             view.homeButton.onClick.AddListener(() => {
                 contextDispatcher.Dispatch(AltalixEventType.HallEnterReq);

@@ -30,8 +30,8 @@ namespace Altalix {
             });
 
             // Sound is sent as 1 for on and 0 for off.
-            view.soundToggle.onValueChanged.AddListener((arg0 => {
-                contextDispatcher.Dispatch(AltalixEventType.SettingSetSoundReq, arg0 ? 1.0f : 0.0f);
+            view.soundToggle.onValueChanged.AddListener((isOn => {
+                contextDispatcher.Dispatch(AltalixEventType.SettingSetSoundReq, isOn ? 1.0f : 0.0f);
             }));
             
             // Sound state is fetched on every show, so the toggle catches up with changes made
