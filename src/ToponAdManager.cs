@@ -277,12 +277,12 @@ public class ToponAdManager : AdsServiceLike
 
 	public bool IsVideoReady()
 	{
-		bool flag = ATRewardedVideo.Instance.hasAdReady(this.mPlacementId_rewardVideo_all);
+		bool isReady = ATRewardedVideo.Instance.hasAdReady(this.mPlacementId_rewardVideo_all);
 		UnityEngine.Debug.LogFormat("[TopOnAd.RV] IsVideoReady ....{0}", new object[]
 		{
-			flag
+			isReady
 		});
-		return flag;
+		return isReady;
 	}
 
 	public bool IsInterstitialReady()
@@ -307,7 +307,7 @@ public class ToponAdManager : AdsServiceLike
 
 	public void ShowInterstitialAd(object adsEventSource, VoidCallback onSuccess)
 	{
-		bool flag = false;
+		bool useImagePlacement = false;
 		Debug.Log("[TopOnAd.Interstitial] 测试————————————————————————————插屏播放");
 		this.AddAdContext(adsEventSource, AdsShowType.InterstitialAd, onSuccess);
 		if (this.IsRealPhonePlatform())
@@ -316,20 +316,20 @@ public class ToponAdManager : AdsServiceLike
 			// This is cleared first so that, when a ready ad is shown straight away, a later load
 			// callback does not show a second interstitial.
 			this._isShowInterstitial = false;
-			string text = "";
-			if (flag)
+			string placementId = "";
+			if (useImagePlacement)
 			{
-				text = this.mPlacementId_interstitial_image;
+				placementId = this.mPlacementId_interstitial_image;
 			}
 			else
 			{
-				text = this.mPlacementId_interstitial_all;
+				placementId = this.mPlacementId_interstitial_all;
 			}
 			// Switching placements forces a fresh load, and the load callback shows it because
 			// _isShowInterstitial is set.
-			if (this._curInterstitial != text)
+			if (this._curInterstitial != placementId)
 			{
-				this._curInterstitial = text;
+				this._curInterstitial = placementId;
 				this._isShowInterstitial = true;
 				this.LoadInterstitialAd(this._curInterstitial);
 				return;
@@ -401,72 +401,72 @@ public class ToponAdManager : AdsServiceLike
 	private void ShowATNativeAdView(Rect nativeAdRect)
 	{
 		UnityEngine.Debug.Log("[TopOnAd.Native] Developer show native....");
-		int num = (int)nativeAdRect.x;
-		int num2 = (int)nativeAdRect.y;
-		int num3 = (int)nativeAdRect.width;
-		int num4 = (int)nativeAdRect.height;
+		int rectX = (int)nativeAdRect.x;
+		int rectY = (int)nativeAdRect.y;
+		int rectWidth = (int)nativeAdRect.width;
+		int rectHeight = (int)nativeAdRect.height;
 		ATNativeConfig atnativeConfig = new ATNativeConfig();
 		string backgroundColor = "#00000000";
 		string textColor = "#ffffff";
-		int x = num;
-		int num5 = num2;
-		int num6 = num3;
-		int num7 = num4;
+		int x = rectX;
+		int y = rectY;
+		int width = rectWidth;
+		int height = rectHeight;
 		int horizontalAlign = 17;
-		atnativeConfig.parentProperty = new ATNativeItemProperty(x, num5, num6, num7, backgroundColor, textColor, horizontalAlign, true);
+		atnativeConfig.parentProperty = new ATNativeItemProperty(x, y, width, height, backgroundColor, textColor, horizontalAlign, true);
 		x = 0;
-		num5 = 0;
-		num6 = 0;
-		num7 = 0;
+		y = 0;
+		width = 0;
+		height = 0;
 		horizontalAlign = 17;
-		atnativeConfig.adLogoProperty = new ATNativeItemProperty(x, num5, num6, num7, backgroundColor, textColor, horizontalAlign, false);
+		atnativeConfig.adLogoProperty = new ATNativeItemProperty(x, y, width, height, backgroundColor, textColor, horizontalAlign, false);
 		x = 0;
-		num5 = 0;
-		num6 = 0;
-		num7 = 0;
+		y = 0;
+		width = 0;
+		height = 0;
 		horizontalAlign = 17;
-		atnativeConfig.appIconProperty = new ATNativeItemProperty(x, num5, num6, num7, backgroundColor, textColor, horizontalAlign, false);
-		int num8 = 0;
+		atnativeConfig.appIconProperty = new ATNativeItemProperty(x, y, width, height, backgroundColor, textColor, horizontalAlign, false);
+		int buttonX = 0;
 		// The 450x100 button is centred horizontally and placed 245 above the bottom edge. For a
 		// 750x600 rect it sits at x=(750-450)/2=150, y=600-245=355.
-		int num9 = num4 - 245;
-		int num10 = 450;
-		int num11 = 100;
-		int num12 = 17;
-		num8 = (num3 - num10) / 2;
-		atnativeConfig.ctaButtonProperty = new ATNativeItemProperty(num8, num9, num10, num11, "#E5A63D", "#ffffff", num12, false);
+		int buttonY = rectHeight - 245;
+		int buttonWidth = 450;
+		int buttonHeight = 100;
+		int buttonAlign = 17;
+		buttonX = (rectWidth - buttonWidth) / 2;
+		atnativeConfig.ctaButtonProperty = new ATNativeItemProperty(buttonX, buttonY, buttonWidth, buttonHeight, "#E5A63D", "#ffffff", buttonAlign, false);
 		x = 0;
 		// The description sits 355 above the bottom edge, 110 above the button's top.
-		num5 = num4 - 355;
-		num6 = num3;
-		num7 = 50;
+		y = rectHeight - 355;
+		width = rectWidth;
+		height = 50;
 		horizontalAlign = 12;
-		atnativeConfig.descProperty = new ATNativeItemProperty(x, num5, num6, num7, backgroundColor, "#777777", horizontalAlign, false);
+		atnativeConfig.descProperty = new ATNativeItemProperty(x, y, width, height, backgroundColor, "#777777", horizontalAlign, false);
 		// The main image starts lower on screens taller than 1334 px (65 instead of 45). Its
 		// height scales with ScreenManager.scaleFactor, for example 395*2 = 790.
 		if (Screen.height <= 1334)
 		{
 			x = 0;
-			num5 = 45;
-			num6 = num3;
-			num7 = (int)(395f * ScreenManager.Instance.scaleFactor);
+			y = 45;
+			width = rectWidth;
+			height = (int)(395f * ScreenManager.Instance.scaleFactor);
 			horizontalAlign = 17;
 		}
 		else
 		{
 			x = 0;
-			num5 = 65;
-			num6 = num3;
-			num7 = (int)(395f * ScreenManager.Instance.scaleFactor);
+			y = 65;
+			width = rectWidth;
+			height = (int)(395f * ScreenManager.Instance.scaleFactor);
 			horizontalAlign = 17;
 		}
-		atnativeConfig.mainImageProperty = new ATNativeItemProperty(x, num5, num6, num7, "#ffffff", "#000000", horizontalAlign, false);
+		atnativeConfig.mainImageProperty = new ATNativeItemProperty(x, y, width, height, "#ffffff", "#000000", horizontalAlign, false);
 		x = 0;
-		num5 = 0;
-		num6 = num3;
-		num7 = 50;
+		y = 0;
+		width = rectWidth;
+		height = 50;
 		horizontalAlign = 12;
-		atnativeConfig.titleProperty = new ATNativeItemProperty(x, num5, num6, num7, backgroundColor, "#FFDC00", horizontalAlign, false);
+		atnativeConfig.titleProperty = new ATNativeItemProperty(x, y, width, height, backgroundColor, "#FFDC00", horizontalAlign, false);
 		ATNativeAdView atnativeAdView = new ATNativeAdView(atnativeConfig);
 		// The view is kept on ATManager so CleanNativeAdView removes the same view that was
 		// rendered.
@@ -491,12 +491,12 @@ public class ToponAdManager : AdsServiceLike
 
 	public bool IsNativeAdReady()
 	{
-		bool flag = ATNativeAd.Instance.hasAdReady(this.mPlacementId_native_all);
+		bool isReady = ATNativeAd.Instance.hasAdReady(this.mPlacementId_native_all);
 		UnityEngine.Debug.LogFormat("[TopOnAd.NAD] IsNativeAdReady:{0}", new object[]
 		{
-			flag
+			isReady
 		});
-		return flag;
+		return isReady;
 	}
 
 	/// <summary>
@@ -518,17 +518,17 @@ public class ToponAdManager : AdsServiceLike
 		// The width is the screen width minus 100 up to 1080 px, otherwise fixed at 1080. The
 		// height keeps a 640:100 ratio using integer division, so 720 gives 620x96 and 1440 gives
 		// 1080x168.
-		int num = 640;
+		int bannerWidth = 640;
 		if (Screen.width <= 1080)
 		{
-			num = Screen.width - 100;
+			bannerWidth = Screen.width - 100;
 		}
 		else
 		{
-			num = 1080;
+			bannerWidth = 1080;
 		}
-		int num2 = num * 100 / 640;
-		ATSize value = new ATSize(num, num2, true);
+		int bannerHeight = bannerWidth * 100 / 640;
+		ATSize value = new ATSize(bannerWidth, bannerHeight, true);
 		dictionary.Add(ATBannerAdLoadingExtra.kATBannerAdLoadingExtraBannerAdSizeStruct, value);
 		ATBannerAd.Instance.loadBannerAd(this.mPlacementId_banner_all, dictionary);
 	}
