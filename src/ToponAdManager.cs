@@ -579,8 +579,7 @@ public class ToponAdManager : AdsServiceLike
 	{
 		ToponAdManager.AdContext adContext = new ToponAdManager.AdContext(adsEventSource, showType, delegate
 		{
-			bool flag = onSuccess != null;
-			if (flag)
+			if (onSuccess != null)
 			{
 				onSuccess();
 			}
@@ -591,9 +590,8 @@ public class ToponAdManager : AdsServiceLike
 
 	private ToponAdManager.AdContext GetAdContext(AdsShowType showType)
 	{
-		bool flag = this._adContextMap.ContainsKey(showType);
 		ToponAdManager.AdContext result;
-		if (flag)
+		if (this._adContextMap.ContainsKey(showType))
 		{
 			result = this._adContextMap[showType];
 		}
@@ -609,8 +607,7 @@ public class ToponAdManager : AdsServiceLike
 		// Shown is dispatched only when the caller supplied an event source. Reward, click and
 		// close events are sent even with a null source.
 		ToponAdManager.AdContext adContext = this.GetAdContext(showType);
-		bool flag = adContext != null && adContext.AdsEventSource != null;
-		if (flag)
+		if (adContext != null && adContext.AdsEventSource != null)
 		{
 			StrangeIocUtils.GetContextDispatcher().Dispatch(NotificationType.AdsCommonEvent, new AdsEvent(adContext.AdsEventSource, adContext.ShowType, AdsActionType.Shown));
 		}
@@ -624,14 +621,11 @@ public class ToponAdManager : AdsServiceLike
 	private void OnAdReward(AdsShowType showType)
 	{
 		ToponAdManager.AdContext adContext = this.GetAdContext(showType);
-		bool flag = adContext != null;
-		if (flag)
+		if (adContext != null)
 		{
-			bool flag2 = adContext.RewardTimes == 0;
-			if (flag2)
+			if (adContext.RewardTimes == 0)
 			{
-				bool flag3 = adContext.Callback != null;
-				if (flag3)
+				if (adContext.Callback != null)
 				{
 					adContext.Callback();
 				}
@@ -648,11 +642,9 @@ public class ToponAdManager : AdsServiceLike
 	private void OnAdClicked(AdsShowType showType)
 	{
 		ToponAdManager.AdContext adContext = this.GetAdContext(showType);
-		bool flag = adContext != null;
-		if (flag)
+		if (adContext != null)
 		{
-			bool flag2 = adContext.ClickTimes == 0;
-			if (flag2)
+			if (adContext.ClickTimes == 0)
 			{
 				StrangeIocUtils.GetContextDispatcher().Dispatch(NotificationType.AdsCommonEvent, new AdsEvent(adContext.AdsEventSource, adContext.ShowType, AdsActionType.Clicked));
 			}
@@ -663,11 +655,9 @@ public class ToponAdManager : AdsServiceLike
 	private void OnAdClosed(AdsShowType showType)
 	{
 		ToponAdManager.AdContext adContext = this.GetAdContext(showType);
-		bool flag = adContext != null;
-		if (flag)
+		if (adContext != null)
 		{
-			bool flag2 = adContext.CloseTimes == 0;
-			if (flag2)
+			if (adContext.CloseTimes == 0)
 			{
 				StrangeIocUtils.GetContextDispatcher().Dispatch(NotificationType.AdsCommonEvent, new AdsEvent(adContext.AdsEventSource, adContext.ShowType, AdsActionType.Closed));
 			}
@@ -724,8 +714,7 @@ public class ToponAdManager : AdsServiceLike
 		public void onInterstitialAdClick(string unitId)
 		{
 			UnityEngine.Debug.Log("[TopOnAd.IAListener] callback onInterstitialAdClick :" + unitId);
-			bool flag = this._adManager != null;
-			if (flag)
+			if (this._adManager != null)
 			{
 				this._adManager.OnAdClicked(AdsShowType.InterstitialAd);
 			}
@@ -767,8 +756,7 @@ public class ToponAdManager : AdsServiceLike
 		public void onInterstitialAdLoad(string unitId)
 		{
 			UnityEngine.Debug.Log("[TopOnAd.IAListener]  onInterstitialAdLoad :" + unitId);
-			bool isShowInterstitial = this._adManager._isShowInterstitial;
-			if (isShowInterstitial)
+			if (this._adManager._isShowInterstitial)
 			{
 				ATInterstitialAd.Instance.showInterstitialAd(unitId);
 			}
@@ -832,8 +820,7 @@ public class ToponAdManager : AdsServiceLike
 		public void onRewardedVideoAdPlayStart(string unitId)
 		{
 			UnityEngine.Debug.Log("[TopOnAd.RVListener] onRewardedVideoAdPlayStart------");
-			bool flag = this._adManager != null;
-			if (flag)
+			if (this._adManager != null)
 			{
 				this._adManager.OnAdShown(AdsShowType.RewardedVideo);
 			}
@@ -863,8 +850,7 @@ public class ToponAdManager : AdsServiceLike
 		{
 			UnityEngine.Debug.Log("[TopOnAd.RVListener] onRewardedVideoAdPlayClosed------isReward:" + isReward.ToString());
 			this._adManager.LoadVideo();
-			bool flag = this._adManager != null;
-			if (flag)
+			if (this._adManager != null)
 			{
 				this._adManager.OnAdClosed(AdsShowType.RewardedVideo);
 			}
@@ -873,8 +859,7 @@ public class ToponAdManager : AdsServiceLike
 		public void onRewardedVideoAdPlayClicked(string unitId)
 		{
 			UnityEngine.Debug.Log("[TopOnAd.RVListener] onRewardVideoAdPlayClicked------");
-			bool flag = this._adManager != null;
-			if (flag)
+			if (this._adManager != null)
 			{
 				this._adManager.OnAdClicked(AdsShowType.RewardedVideo);
 			}
@@ -883,8 +868,7 @@ public class ToponAdManager : AdsServiceLike
 		public void onReward(string unitId)
 		{
 			UnityEngine.Debug.Log("[TopOnAd.RewardedVideoCallback] onReward------");
-			bool flag = this._adManager != null;
-			if (flag)
+			if (this._adManager != null)
 			{
 				this._adManager.OnAdReward(AdsShowType.RewardedVideo);
 			}
@@ -925,8 +909,7 @@ public class ToponAdManager : AdsServiceLike
 		public void onAdImpressed(string unitId)
 		{
 			UnityEngine.Debug.Log("[TopOnAd.NADListener] onAdImpressed------:" + unitId);
-			bool flag = this._adManager != null;
-			if (flag)
+			if (this._adManager != null)
 			{
 				this._adManager.OnAdShown(AdsShowType.NativeAd);
 				this._adManager.LoadNativeAd();
@@ -936,8 +919,7 @@ public class ToponAdManager : AdsServiceLike
 		public void onAdClicked(string unitId)
 		{
 			UnityEngine.Debug.Log("[TopOnAd.NADListener] onAdClicked------:" + unitId);
-			bool flag = this._adManager != null;
-			if (flag)
+			if (this._adManager != null)
 			{
 				this._adManager.OnAdClicked(AdsShowType.NativeAd);
 			}
@@ -946,8 +928,7 @@ public class ToponAdManager : AdsServiceLike
 		public void onAdVideoStart(string unitId)
 		{
 			UnityEngine.Debug.Log("[TopOnAd.NADListener] onAdVideoStart------:" + unitId);
-			bool flag = this._adManager != null;
-			if (flag)
+			if (this._adManager != null)
 			{
 				this._adManager.OnAdShown(AdsShowType.NativeAd);
 				this._adManager.LoadNativeAd();
@@ -957,8 +938,7 @@ public class ToponAdManager : AdsServiceLike
 		public void onAdVideoEnd(string unitId)
 		{
 			UnityEngine.Debug.Log("[TopOnAd.NADListener] onAdVideoEnd------:" + unitId);
-			bool flag = this._adManager != null;
-			if (flag)
+			if (this._adManager != null)
 			{
 				this._adManager.OnAdClosed(AdsShowType.NativeAd);
 			}
@@ -1004,8 +984,7 @@ public class ToponAdManager : AdsServiceLike
 		public void onAdClick(string unitId)
 		{
 			UnityEngine.Debug.Log("Developer callback onAdClick :" + unitId);
-			bool flag = this._adManager != null;
-			if (flag)
+			if (this._adManager != null)
 			{
 				this._adManager.OnAdClicked(AdsShowType.BannerAd);
 				this._adManager.loadBannerAd();
@@ -1015,8 +994,7 @@ public class ToponAdManager : AdsServiceLike
 		public void onAdClose(string unitId)
 		{
 			UnityEngine.Debug.Log("Developer callback onAdClose :" + unitId);
-			bool flag = this._adManager != null;
-			if (flag)
+			if (this._adManager != null)
 			{
 				this._adManager.OnAdClosed(AdsShowType.BannerAd);
 			}
@@ -1025,8 +1003,7 @@ public class ToponAdManager : AdsServiceLike
 		public void onAdImpress(string unitId)
 		{
 			UnityEngine.Debug.Log("Developer callback onAdImpress :" + unitId);
-			bool flag = this._adManager != null;
-			if (flag)
+			if (this._adManager != null)
 			{
 				this._adManager.OnAdShown(AdsShowType.BannerAd);
 			}
@@ -1039,8 +1016,7 @@ public class ToponAdManager : AdsServiceLike
 		public void onAdLoad(string unitId)
 		{
 			UnityEngine.Debug.Log("Developer callback onAdLoad :" + unitId);
-			bool flag = this._adManager != null;
-			if (flag)
+			if (this._adManager != null)
 			{
 				this._adManager.ShowBannerAd();
 			}
