@@ -14,7 +14,7 @@ public class ToponAdManager : AdsServiceLike
 {
 	private float _loadRewardVideoTime;
 
-	private ToponAdManager.RewardedVideokListener _rewardedVideoListener;
+	private ToponAdManager.RewardedVideoListener _rewardedVideoListener;
 
 	private ToponAdManager.NativeAdListener _nativeAdListener;
 
@@ -201,7 +201,7 @@ public class ToponAdManager : AdsServiceLike
 		// request another load.
 		if (this._rewardedVideoListener == null)
 		{
-			this._rewardedVideoListener = new ToponAdManager.RewardedVideokListener(this);
+			this._rewardedVideoListener = new ToponAdManager.RewardedVideoListener(this);
 			UnityEngine.Debug.Log("[TopOnAd.RV] Developer init video....unitId:" + this.mPlacementId_rewardVideo_all);
 			ATRewardedVideo.Instance.setListener(this._rewardedVideoListener);
 			ATRewardedVideo.Instance.addsetting(this.mPlacementId_rewardVideo_all, this.AddSetting());
@@ -794,9 +794,9 @@ public class ToponAdManager : AdsServiceLike
 		private readonly ToponAdManager _adManager;
 	}
 
-	private class RewardedVideokListener : ATRewardedVideoListener
+	private class RewardedVideoListener : ATRewardedVideoListener
 	{
-		public RewardedVideokListener(ToponAdManager adManager)
+		public RewardedVideoListener(ToponAdManager adManager)
 		{
 			this._adManager = adManager;
 		}
