@@ -40,7 +40,7 @@ public class ToponAdManager : AdsServiceLike
 		this.mPlacementId_native_all = this.environment["social.top-on.native-all"];
 		this.mPlacementId_banner_all = this.environment["social.top-on.banner-all"];
 		// The SDK start is deferred 2 s past injection. On other platforms DelayInit does nothing.
-		AsyncTaskUtils.Invoke(new System.Action(this.DelayInit), 2f);
+		AsyncTaskUtils.Invoke(this.DelayInit, 2f);
 	}
 
 	private void DelayInit()
@@ -57,8 +57,8 @@ public class ToponAdManager : AdsServiceLike
 			// placement sees no switch and can show the preloaded ad.
 			this._curInterstitial = this.mPlacementId_interstitial_all;
 			this.LoadInterstitialAd(this.mPlacementId_interstitial_all);
-			AsyncTaskUtils.Invoke(new System.Action(this.loadBannerAd), 2f);
-			AsyncTaskUtils.Invoke(new System.Action(this.LoadNativeAd), 2f);
+			AsyncTaskUtils.Invoke(this.loadBannerAd, 2f);
+			AsyncTaskUtils.Invoke(this.LoadNativeAd, 2f);
 		}
 	}
 
@@ -278,10 +278,7 @@ public class ToponAdManager : AdsServiceLike
 	public bool IsVideoReady()
 	{
 		bool isReady = ATRewardedVideo.Instance.hasAdReady(this.mPlacementId_rewardVideo_all);
-		UnityEngine.Debug.LogFormat("[TopOnAd.RV] IsVideoReady ....{0}", new object[]
-		{
-			isReady
-		});
+		UnityEngine.Debug.LogFormat("[TopOnAd.RV] IsVideoReady ....{0}", isReady);
 		return isReady;
 	}
 
@@ -492,10 +489,7 @@ public class ToponAdManager : AdsServiceLike
 	public bool IsNativeAdReady()
 	{
 		bool isReady = ATNativeAd.Instance.hasAdReady(this.mPlacementId_native_all);
-		UnityEngine.Debug.LogFormat("[TopOnAd.NAD] IsNativeAdReady:{0}", new object[]
-		{
-			isReady
-		});
+		UnityEngine.Debug.LogFormat("[TopOnAd.NAD] IsNativeAdReady:{0}", isReady);
 		return isReady;
 	}
 
