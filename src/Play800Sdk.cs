@@ -47,13 +47,13 @@ public class Play800Sdk : SdkLike
     {
         try
         {
-            using AndroidJavaObject currentActivity = getApplicationContext();
+            using AndroidJavaObject context = getApplicationContext();
 
-            using (AndroidJavaClass cls_Context = new AndroidJavaClass("android.content.Context"))
+            using (AndroidJavaClass contextClass = new AndroidJavaClass("android.content.Context"))
             {
-                String ANDROID_ID = cls_Context.GetStatic<String>("TELEPHONY_SERVICE"); //"phone"                
-                using AndroidJavaObject device_Id = currentActivity.Call<AndroidJavaObject>("getSystemService", ANDROID_ID);
-                string device = device_Id.Call<string>("getDeviceId");
+                String telephonyService = contextClass.GetStatic<String>("TELEPHONY_SERVICE"); //"phone"                
+                using AndroidJavaObject telephonyManager = context.Call<AndroidJavaObject>("getSystemService", telephonyService);
+                string device = telephonyManager.Call<string>("getDeviceId");
                 Debug.Log(device);
                 return device;
             }
@@ -224,10 +224,10 @@ public class Play800Sdk : SdkLike
         }
 
         Debug.Log("send play800 request:" + url);
-        using (UnityEngine.Networking.UnityWebRequest validationRequest = UnityEngine.Networking.UnityWebRequest.Get(url))
+        using (UnityEngine.Networking.UnityWebRequest request = UnityEngine.Networking.UnityWebRequest.Get(url))
         {
-            yield return validationRequest.SendWebRequest();
-            Debug.Log("response:" + validationRequest.downloadHandler.text);
+            yield return request.SendWebRequest();
+            Debug.Log("response:" + request.downloadHandler.text);
         }
     }
 
