@@ -23,22 +23,22 @@ public class AdsCfg
         var adsProvider = EnumUtils.Parse(_env["ads-provider-type"], default(AdsProvider));
         Debug.LogFormat("[Ads] using provider: {0}", adsProvider);
 
-        AdsServiceLike _adsService = null;
+        AdsServiceLike service = null;
 
         if (adsProvider == AdsProvider.Demo)
         {
-            _adsService = new DemoAdsService();
+            service = new DemoAdsService();
         }
         else if (adsProvider == AdsProvider.Free)
         {
-            _adsService = new FreeAdsService();
+            service = new FreeAdsService();
         }
         else if (adsProvider == AdsProvider.TopOn)
         {
             var toponAdManager = new ToponAdManager();
             toponAdManager.environment=(env);
             toponAdManager.Initialize();
-            _adsService = toponAdManager;
+            service = toponAdManager;
         }
         else
         {
@@ -47,6 +47,6 @@ public class AdsCfg
             throw new Exception(string.Format("Not found AdsProvider {0}", adsProvider));
         }
 
-        this.adsService = _adsService;
+        this.adsService = service;
     }
 }

@@ -40,12 +40,12 @@ public class EnvCfg
     {
         var channelType = AppChannelType.demo;
 
-        AppChannelType _channelType;
+        AppChannelType parsedChannelType;
         // Falls back to demo when the meta-data value is missing or cannot be parsed.
         if (EnumUtils.TryParse(AndroidUtils.GetMetaDataValue("ball2k.sdk-type"),
-            out _channelType))
+            out parsedChannelType))
         {
-            channelType = _channelType;
+            channelType = parsedChannelType;
         }
 
         return channelType;

@@ -21,7 +21,7 @@ public class SdkCommand : EventCommand
         // Retain keeps the listeners alive after Execute.
         Retain();
 
-        dispatcher.AddListener(NotificationType.AdsCommonEvent, OnAdsCommandEvent);
+        dispatcher.AddListener(NotificationType.AdsCommonEvent, OnAdsCommonEvent);
         dispatcher.AddListener(NotificationType.GameStarted, OnGameStarted);
 
         Debug.Log($"[Sdk] Command Initialized.");
@@ -32,7 +32,7 @@ public class SdkCommand : EventCommand
         sdkManager.ReportLogin();
     }
 
-    private void OnAdsCommandEvent(IEvent e)
+    private void OnAdsCommonEvent(IEvent e)
     {
         // e.data must be an AdsEvent.
         var ads = (AdsEvent) e.data;

@@ -33,8 +33,8 @@ public class SdkManager {
         _talkingDataSdk.Init(env["social.talking-data.app-key"], env["social.talking-data.channel-id"]);
 
         // reyun
-        int isMissReport = env.GetProperty<System.Int32>("social.re-yun.miss-report");
-        if (isMissReport <= 0 || isMissReport <= UnityEngine.Random.Range(0, 100)) {
+        int missReportPercent = env.GetProperty<System.Int32>("social.re-yun.miss-report");
+        if (missReportPercent <= 0 || missReportPercent <= UnityEngine.Random.Range(0, 100)) {
             _reYunSdk = new ReYunSdk();
             _reYunSdk.init(env["social.re-yun.app-key"], env["social.re-yun.channel-id"]);
         }
