@@ -36,7 +36,7 @@ public class AdsCfg
         else if (adsProvider == AdsProvider.TopOn)
         {
             var toponAdManager = new ToponAdManager();
-            toponAdManager.environment=(env);
+            toponAdManager.environment = env;
             toponAdManager.Initialize();
             service = toponAdManager;
         }

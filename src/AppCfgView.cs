@@ -26,7 +26,6 @@ public class AppCfgView : MonoBehaviour
         properties["red-gift.hb-type"] = hbType.ToString();
 
 
-        var mapPropertySource = new MapPropertySource(_name, properties);
-        return mapPropertySource;
+        return new MapPropertySource(_name, properties);
     }
 }
