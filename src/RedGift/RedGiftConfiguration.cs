@@ -41,8 +41,8 @@ namespace RedGift
             // requests open the packet at once.
             if (injectionBinder.GetBinding<RedGiftListenerLike>() != null)
             {
-                var gcGuarantee = injectionBinder.GetInstance<RedGiftListenerLike>();
-                redGiftManager.redGiftListener = gcGuarantee;
+                var redGiftListener = injectionBinder.GetInstance<RedGiftListenerLike>();
+                redGiftManager.redGiftListener = redGiftListener;
             }
 
             // The same manager instance also serves game option lookups.
