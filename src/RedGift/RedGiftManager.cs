@@ -307,8 +307,7 @@ namespace RedGift
 
         private void OnBagInfo(IEvent payload)
         {
-            PsRedGiftBag bag = (PsRedGiftBag)payload.data;
-            _bag = bag;
+            _bag = (PsRedGiftBag)payload.data;
         }
 
         private void OnQuestState(IEvent e)
@@ -320,8 +319,7 @@ namespace RedGift
 
         private void OnExchangeHistory(IEvent e)
         {
-            ScRedGiftExchangeHistory exchangeHistory = (ScRedGiftExchangeHistory)e.data;
-            _exchangeHistory = exchangeHistory;
+            _exchangeHistory = (ScRedGiftExchangeHistory)e.data;
         }
 
         private void OnGpvGameOptions(IEvent e)
