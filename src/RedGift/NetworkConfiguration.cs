@@ -2,7 +2,6 @@ using strange.extensions.context.impl;
 using strange.extensions.dispatcher.eventdispatcher.api;
 using strange.extensions.dispatcher.eventdispatcher.impl;
 using UnityEngine;
-using IGameHttpService = RedGift.IGameHttpService;
 
 
 namespace RedGift

@@ -5,7 +5,6 @@ using strange.extensions.dispatcher.eventdispatcher.api;
 using strange.extensions.dispatcher.eventdispatcher.impl;
 using strange.extensions.mediation.api;
 using UnityEngine;
-using IEnvironment = Mmo.IEnvironment;
 
 
 namespace RedGift
