@@ -106,19 +106,19 @@ public class GameDefManager
 		{
 			if (rawJsonData.Keys.Contains(each.path))
 			{
-				JsonData m = rawJsonData[each.path];
+				JsonData jsonItems = rawJsonData[each.path];
 				// Builds a List<entityClass> at runtime so each path gets a list typed to its own
 				// entity.
 				IList list = (IList)System.Activator.CreateInstance(typeof(List<>).MakeGenericType(each.entityClass));
-				if (m.IsArray)
+				if (jsonItems.IsArray)
 				{
-					foreach (JsonData item in m)
+					foreach (JsonData item in jsonItems)
 					{
 						// Each entity class needs a public parameterless constructor, or
 						// CreateInstance throws.
-						object scene = System.Activator.CreateInstance(each.entityClass);
-						LitJsonUtils.CopyProperties(item, scene);
-						list.Add(scene);
+						object entity = System.Activator.CreateInstance(each.entityClass);
+						LitJsonUtils.CopyProperties(item, entity);
+						list.Add(entity);
 					}
 				}
 				dataTable[each.entityClass] = list;

@@ -13,9 +13,9 @@ public class GameOptionAttr : Attribute
 	{
 	}
 
-	public GameOptionAttr(int n)
+	public GameOptionAttr(int id)
 	{
-		Id = n;
+		Id = id;
 	}
 
 	public int Id { get; set; }
@@ -174,19 +174,19 @@ public class MissionDef : BasedDef
 	/// </summary>
 	public float GetBallSizeRatio(int ballId)
 	{
-		int caldIndex = ballId - LowBallId;
+		int index = ballId - LowBallId;
 		float ratio = 1f;
-		if (caldIndex < 0)
+		if (index < 0)
 		{
-			caldIndex = 0;
+			index = 0;
 		}
 		if (_sizeRatiosAsc != null && _sizeRatiosAsc.Length > 0)
 		{
-			if (caldIndex > _sizeRatiosAsc.Length - 1)
+			if (index > _sizeRatiosAsc.Length - 1)
 			{
-				caldIndex = _sizeRatiosAsc.Length - 1;
+				index = _sizeRatiosAsc.Length - 1;
 			}
-			ratio = _sizeRatiosAsc[caldIndex];
+			ratio = _sizeRatiosAsc[index];
 		}
 		return ratio;
 	}

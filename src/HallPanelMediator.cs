@@ -47,10 +47,10 @@ public class HallPanelMediator : BasedMediator
             dispatcher.Dispatch(NotificationType.BandEnterReq);
         });
 
-        view.MusicToggle.onValueChanged.AddListener(arg0 =>
+        view.MusicToggle.onValueChanged.AddListener(isOn =>
         {
             // The toggle maps to full or zero music volume.
-            dispatcher.Dispatch(NotificationType.Setting_SetItemValueReq,  new object[] { SettingItemType.SoundMusic, arg0?1f:0f});
+            dispatcher.Dispatch(NotificationType.Setting_SetItemValueReq,  new object[] { SettingItemType.SoundMusic, isOn?1f:0f});
         });
 
         view.AddCoinButton.onClick.AddListener(() =>

@@ -33,8 +33,8 @@ public class I18nFooMediator : I18nSupportedMediator
             var rt = go.GetComponent<RectTransform>();
             rt.localPosition = new Vector3(x += 0, y += 100, 0);
             rt.sizeDelta = new Vector2(100, 50);
-            var com = go.GetComponent<Text>();
-            BindLabelText(com, textKey);
+            var label = go.GetComponent<Text>();
+            BindLabelText(label, textKey);
         }
 
         // Bound after the clones are made, so the clones copy the template's text from before this

@@ -344,8 +344,8 @@ public class MissionManager
             return s;
         }
 
-        IList<int> indexes = new List<int>();
-        indexes.Add(answerSong.id);
+        IList<int> songIds = new List<int>();
+        songIds.Add(answerSong.id);
         var selectSongDefs = new List<SongDef>();
         selectSongDefs.Add(answerSong);
 
@@ -356,9 +356,9 @@ public class MissionManager
         {
             var index = UnityEngine.Random.Range(0, songCount);
             var song = songDefs[index];
-            if (!indexes.Contains(song.id))
+            if (!songIds.Contains(song.id))
             {
-                indexes.Add(song.id);
+                songIds.Add(song.id);
                 selectSongDefs.Add(song);
             }
 

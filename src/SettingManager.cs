@@ -70,9 +70,9 @@ public class SettingManager
             case SettingItemType.SoundEffect:
                 break;
             case SettingItemType.SettingLocale:
-                var valueLAND = (string) value;
-                Debug.Log(string.Format("[Setting] locale = {0}", valueLAND));
-                LocaleContextHolder.SetLocale(valueLAND);
+                var locale = (string) value;
+                Debug.Log(string.Format("[Setting] locale = {0}", locale));
+                LocaleContextHolder.SetLocale(locale);
                 eventDispatcher.Dispatch(NotificationType.Setting_LocaleChanged, value);
                 break;
             default:
