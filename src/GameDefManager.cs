@@ -86,7 +86,7 @@ public class GameDefManager
 		AddOption(typeof(SongDef), "songs");
 
 		BuildData();
-		dump2();
+		dumpEntityTable();
 	}
 	
 	List<MetaOption> options = new List<MetaOption>();
@@ -466,7 +466,7 @@ public class GameDefManager
 		Debug.Log(buffer);
 	}
 
-	void dump2()
+	void dumpEntityTable()
 	{
 		if (!Debug.isDebugBuild)
 			return;

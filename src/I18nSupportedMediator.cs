@@ -57,16 +57,16 @@ public class I18nSupportedMediator : EventMediator
             _localeChangedSupport = value;
             if (_localeChangedSupport)
             {
-                dispatcher.AddListener(NotificationType.Setting_LocaleChanged, OnLocaleChanged0);
+                dispatcher.AddListener(NotificationType.Setting_LocaleChanged, HandleLocaleChanged);
             }
             else
             {
-                dispatcher.RemoveListener(NotificationType.Setting_LocaleChanged, OnLocaleChanged0);
+                dispatcher.RemoveListener(NotificationType.Setting_LocaleChanged, HandleLocaleChanged);
             }
         }
     }
 
-    private void OnLocaleChanged0(IEvent e)
+    private void HandleLocaleChanged(IEvent e)
     {
         UpdateLabelTexts();
         // Bound labels refresh first, then subclasses get the new locale.

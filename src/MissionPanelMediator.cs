@@ -265,7 +265,7 @@ public class MissionPanelMediator : BasedMediator
             
             view.SetMissionNumber(mission.level);
             view.SetProgressValue(mission.progressValue);
-            view.SetProgressValue2(mission.level, mission.maxLevel);
+            view.SetProgressText(mission.level, mission.maxLevel);
 
             // Assumes optionButtons has at least as many entries as question.options; extra
             // options would index past the array.

@@ -74,11 +74,11 @@ public class MissionPanelView : Panel
         }
     }
 
-    public void SetProgressValue2(int min, int max)
+    public void SetProgressText(int value, int max)
     {
         if (ProgressText != null)
         {
-            ProgressText.text = min + " / " + max;
+            ProgressText.text = value + " / " + max;
         }
     }
 

@@ -68,7 +68,7 @@ public class PlayerManager
     /// </summary>
     private void RecoverCoinOnTime()
     {
-        if (_player != null && AddCoinRecovery0(_player))
+        if (_player != null && AddCoinRecovery(_player))
         {
             dispatcher.Dispatch(NotificationType.PlayerDataChanged, _player);
             SavePlayer();
@@ -80,7 +80,7 @@ public class PlayerManager
     /// Example: coinMax 100, coin 95, value 10 adds 5. At or above the max it adds 0 but still
     /// resets the timer and returns true.
     /// </summary>
-    private bool AddCoinRecovery0(Player mPlayer)
+    private bool AddCoinRecovery(Player mPlayer)
     {
         if (mPlayer.coinRecoveryReadyAt <= DateTime.Now)
         {
@@ -98,7 +98,7 @@ public class PlayerManager
             mPlayer.coinRecoveryReadyAt = DateTime.Now + TimeSpan.FromSeconds(gameOptions.coinRecoveryPeriodTime);
             mPlayer.coin = mPlayer.coin + addCoinValue;
 
-            Debug.LogFormat("[Player] AddCoinRecovery0 {0}", mPlayer);
+            Debug.LogFormat("[Player] AddCoinRecovery {0}", mPlayer);
 
             return true;
         }
@@ -323,7 +323,7 @@ public class PlayerManager
             mPlayer.dpSupply = gameOptions.dpDailySupplyTimes;
         }
 
-        AddCoinRecovery0(mPlayer);
+        AddCoinRecovery(mPlayer);
     }
 
     private Player ConvertPlayerEntityToModel(PlayerData source)
@@ -358,14 +358,14 @@ public class PlayerManager
         {
             foreach (var missionData in source.missions)
             {
-                target.AddMission(ConvertMissionModelToEntity(missionData));
+                target.AddMission(ConvertMissionEntityToModel(missionData));
             }
         }
 
         return target;
     }
 
-    private Mission ConvertMissionModelToEntity(MissionData source)
+    private Mission ConvertMissionEntityToModel(MissionData source)
     {
         var target = new Mission
         {
