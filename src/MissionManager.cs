@@ -340,8 +340,7 @@ public class MissionManager
         // With fewer songs than options, every song is returned unshuffled and in list order.
         if (songDefs.Count < optionCount)
         {
-            var s = songDefs.ToArray();
-            return s;
+            return songDefs.ToArray();
         }
 
         IList<int> songIds = new List<int>();

@@ -88,8 +88,7 @@ public class MissionResultView : Panel
     {
         // Needs a live object tagged "CanvasUI" and a main camera; without either this throws.
         var canvas = GameObject.FindGameObjectWithTag("CanvasUI").GetComponent<Canvas>();
-        var rect = NativeAd.GetComponent<RectTransform>().GetRectInCanvas(canvas, Camera.main, Mmo.GuiUtils.SpaceType.AndroidScreen);
-        return rect;
+        return NativeAd.GetComponent<RectTransform>().GetRectInCanvas(canvas, Camera.main, Mmo.GuiUtils.SpaceType.AndroidScreen);
     }
 
     public void SetAddCoinTextActive(bool active)
