@@ -43,7 +43,7 @@ public class BandBookMemberItemView : MonoBehaviour
             
         
         
-        var texture = Resources.Load<Texture>("Images/BandMemberIcon/" + resId);
+        var texture = Resources.Load<Texture>(R.paths.band_member_icon + "/" + resId);
         
         // If the resource is missing, the previous texture stays in place.
         if (texture != null)

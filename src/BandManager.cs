@@ -84,19 +84,19 @@ public class BandManager
             // is 0 or less.
             var target = 0;
             Player player = playerManager.player;
-            if (member.def.unlockType == 1)
+            if (member.def.unlockType == DalrorenConsts.UnlockMission)
             {
                 target = player.GetMission(MissionType.Training)?.level ?? 0;
             }
-            else if (member.def.unlockType == 2)
+            else if (member.def.unlockType == DalrorenConsts.UnlockDeath)
             {
                 target = player.GetStatNumber(PlayerStatType.DeathMissionSuccessNumber);
             }
-            else if (member.def.unlockType == 3)
+            else if (member.def.unlockType == DalrorenConsts.UnlockAds)
             {
                 target = player.GetStatNumber(PlayerStatType.RewardedVideoNumber);
             }
-            else if (member.def.unlockType == 4)
+            else if (member.def.unlockType == DalrorenConsts.UnlockFree)
             {
                 target = 0;
             }
@@ -236,14 +236,14 @@ public class BandManager
 
         var json = LitJson.JsonMapper.ToJson(bandDatas.ToArray());
         Debug.Log("[Band] Save " + json);
-        PlayerPrefs.SetString("BandData", json);
+        PlayerPrefs.SetString(DalrorenConsts.BandDataKey, json);
     }
 
     private BandMemberData[] LoadBandData()
     {
         // A missing key, blank value or unparsable JSON all yield an empty array, so every member
         // loads Locked.
-        var json = PlayerPrefs.GetString("BandData");
+        var json = PlayerPrefs.GetString(DalrorenConsts.BandDataKey);
         BandMemberData[] bandMemberDatas = null;
         if (!string.IsNullOrWhiteSpace(json))
         {
@@ -271,7 +271,7 @@ public class BandManager
     public void DeleteAllGm()
     {
         // Clears saved data and rebuilds the book from definitions.
-        PlayerPrefs.DeleteKey("BandData");
+        PlayerPrefs.DeleteKey(DalrorenConsts.BandDataKey);
         _bandBook = null;
         GetBandBook();
     }

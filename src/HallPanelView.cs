@@ -142,11 +142,11 @@ public class HallPanelView : Panel
         }
         
         
-        var resPath = "Images/BandMember/" + resId;
+        var resPath = R.paths.band_member + "/" + resId;
         
         if (resId == null)
         {
-            resPath = string.Format("{0}/001{1}", "Images/BandMember", iconIndex);
+            resPath = string.Format("{0}/001{1}", R.paths.band_member, iconIndex);
         }
         
         var sprite = Resources.Load<Sprite>(resPath);
