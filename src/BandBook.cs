@@ -17,7 +17,7 @@ public class BandBook
     {
         get
         {
-            foreach (var bandMember in _numbers)
+            foreach (var bandMember in _members)
             {
                 if (bandMember.state == BandMemberState.CanBeUnlocked)
                 {
@@ -30,16 +30,16 @@ public class BandBook
     }
 
     // 图鉴数据
-    private readonly IList<BandMember> _numbers = new List<BandMember>();
+    private readonly IList<BandMember> _members = new List<BandMember>();
 
     /// <summary>
     /// Built once; members added later are not placed into rows.
     /// </summary>
     private BandBookRow[] _rows;
 
-    public IList<BandMember> numbers
+    public IList<BandMember> members
     {
-        get { return _numbers; }
+        get { return _members; }
     }
 
     /// <summary>
@@ -79,8 +79,8 @@ public class BandBook
     
     private BandBookRow[] ToRows()
     {
-        var numbers = this._numbers;
-        if (numbers == null)
+        var members = this._members;
+        if (members == null)
         {
             return new BandBookRow[0];
         }
@@ -92,32 +92,32 @@ public class BandBook
         for (var i = 0; i < typeValues.Length; i++)
         {
             var type = (BandMemberType) typeValues.GetValue(i);
-            var typeNumbers = numbers.FindAll(member => member.type == type);
+            var typeMembers = members.FindAll(member => member.type == type);
             var row = new BandBookRow()
             {
                 type = type,
-                members = typeNumbers
+                members = typeMembers
             };
             rows.Add(row);
-            foreach (var member in typeNumbers)
+            foreach (var member in typeMembers)
             {
                 member.rowIndex = i;
                 // Column is the position within the row's own list.
-                member.columnIndex = typeNumbers.IndexOf(member);
+                member.columnIndex = typeMembers.IndexOf(member);
             }
         }
 
         return rows.ToArray();
     }
 
-    public void AddNumber(BandMember item)
+    public void AddMember(BandMember item)
     {
-        _numbers.Add(item);
+        _members.Add(item);
     }
 
     public override String ToString()
     {
-        return _numbers.ToStringReflection();
+        return _members.ToStringReflection();
     }
 
     public BandBookRow GetRow(int index)

@@ -59,14 +59,14 @@ public class BandBookMemberGroupView : MonoBehaviour
     /// Rebuilds the row from scratch; previous member items are destroyed and the index list
     /// cleared first.
     /// </summary>
-    public void SetMembers(BandBookRow typeNumbers)
+    public void SetMembers(BandBookRow row)
     {
         Sprite s = null;
         // No break, so if several defs share a type the last one wins; with no match the title
         // keeps its old sprite.
         foreach (BandTypeTitleDef def in BandTypeTitleDefs)
         {
-            if (typeNumbers.type == def.numberType)
+            if (row.type == def.numberType)
             {
                 s = def.Icon;
             }
@@ -86,7 +86,7 @@ public class BandBookMemberGroupView : MonoBehaviour
         // Cleared together with the destroyed children so GetListElement indexes match the current
         // members.
         _memberObjects.Clear();
-        List<BandMember> members = typeNumbers.members;
+        List<BandMember> members = row.members;
         foreach (BandMember member in members)
         {
             GameObject memberObject = GameObject.Instantiate(MemberItemPrefab, MemberGroup.transform);

@@ -35,7 +35,7 @@ public class BandManager
     {
         // Members are refreshed before rows, so newly free members can be chosen as a row's in-use
         // member.
-        foreach (var member in _bandBook.numbers)
+        foreach (var member in _bandBook.members)
         {
             RefreshMember(member);
         }
@@ -161,7 +161,7 @@ public class BandManager
     {
         // Locked members stay locked; the rest become NotUsed before the refresh picks in-use
         // ones. Not saved here.
-        foreach (var bandMember in _bandBook.numbers)
+        foreach (var bandMember in _bandBook.members)
         {
             if (bandMember.state != BandMemberState.Locked)
             {
@@ -205,7 +205,7 @@ public class BandManager
                 type = type,
                 def = def,
             };
-            band.AddNumber(member);
+            band.AddMember(member);
         }
 
         // Touching rows builds them and assigns each member's row and column.
@@ -224,7 +224,7 @@ public class BandManager
         }
 
         var bandDatas = new List<BandMemberData>();
-        foreach (var bandMember in _bandBook.numbers)
+        foreach (var bandMember in _bandBook.members)
         {
             var bandMemberData = new BandMemberData()
             {

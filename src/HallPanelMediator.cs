@@ -85,7 +85,7 @@ public class HallPanelMediator : BasedMediator
         // The badge shows whenever any member can be unlocked.
         view.BandCanBeUnlocked.SetActive(book.HasCanBeUnlocked);
         var members = book.inUseBandMembers;
-        view.SetInUseBandNumbers(members);
+        view.SetInUseBandMembers(members);
     }
 
     private void OnExchangeButtonClick()

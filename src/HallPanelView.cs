@@ -54,7 +54,7 @@ public class HallPanelView : Panel
         this.SetDpText(0);
         this.SetIsMaxCoin(false);
 
-        // Build the lookup once; SetBandNumberImage throws for a type missing from
+        // Build the lookup once; SetBandMemberImage throws for a type missing from
         // BandMemberObjects.
         _bandMemberObjectsMap = CollectionUtils.ToMap(BandMemberObjects, 
             item => item.numberType,
@@ -111,16 +111,16 @@ public class HallPanelView : Panel
         CoinTimeText.gameObject.SetActive(!value);
     }
     
-    public void SetInUseBandNumbers(IDictionary<BandMemberType, BandMember> members)
+    public void SetInUseBandMembers(IDictionary<BandMemberType, BandMember> members)
     {
         foreach (var item in members)
         {
             // A null member sends a null resId, which selects the default image for that slot.
-            SetBandNumberImage(item.Key, item.Value?.resId);
+            SetBandMemberImage(item.Key, item.Value?.resId);
         }
     }
     
-    public void SetBandNumberImage(BandMemberType memberType, string resId)
+    public void SetBandMemberImage(BandMemberType memberType, string resId)
     {
         var image = _bandMemberObjectsMap[memberType].GetComponent<Image>();
 
