@@ -135,9 +135,9 @@ public class MissionCommand : EventCommand
     private void HandleMissionSubmitAnswer(strange.extensions.dispatcher.eventdispatcher.api.IEvent e)
     {
         Debug.Log($"[Mission] onMissionSubmitAnswer. {e.data}");
-        // e.data must be a boxed int song id.
-        var songId = (int) e.data;
-        var mission = missionManager.SubmitAnswer(songId);
+        // e.data must be a boxed int option index.
+        var optionIndex = (int) e.data;
+        var mission = missionManager.SubmitAnswer(optionIndex);
         dispatcher.Dispatch(NotificationType.MissionAnswerResult, mission);
     }
 
