@@ -212,14 +212,14 @@ public class MissionPanelMediator : BasedMediator
                     resultView.SetResultImageSource(resultView.ResultEndImage);
                     // This must follow SetResultImageSource, because the end image turns the
                     // plus-coin row back to image mode.
-                    resultView.SetPlugCoinNumber(false, resultRewardCoin);
+                    resultView.SetPlusCoinNumber(false, resultRewardCoin);
                     resultView.SetButtonActive(MissionResultView.ButtonType.Back | MissionResultView.ButtonType.NewMission);
                 }
                 else if (player.dpSupply > 0)
                 {
                     resultView.SetYesQuestionTextActive(true);
                     resultView.SetResultImageSource(resultView.ResultEndImage);
-                    resultView.SetPlugCoinNumber(false, resultRewardCoin);
+                    resultView.SetPlusCoinNumber(false, resultRewardCoin);
                     resultView.SetButtonActive(MissionResultView.ButtonType.Back | MissionResultView.ButtonType.AddDp);
                 }
                 else

@@ -65,7 +65,7 @@ public class MissionResultView : Panel
         ResultImage.SetImageSource(source);
         if (source == ResultEndImage)
         {
-            SetPlugCoinNumber(true);
+            SetPlusCoinNumber(true);
         }
         else
         {
@@ -77,7 +77,7 @@ public class MissionResultView : Panel
     /// true shows the coin image, false shows the "+n" text. The text is written either way, e.g.
     /// 30 gives "+30".
     /// </summary>
-    public void SetPlugCoinNumber(bool imageOrNumber, int number = 0)
+    public void SetPlusCoinNumber(bool imageOrNumber, int number = 0)
     {
         PlusCoinImage.SetActive(imageOrNumber);
         PlusCoinText.gameObject.SetActive(!imageOrNumber);

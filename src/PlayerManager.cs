@@ -462,12 +462,12 @@ public class PlayerManager
         target.level = source.level;
         target.bestLevel = source.bestLevel;
         target.state = source.state;
-        var sourceQuesion = source.question;
-        if (sourceQuesion != null)
+        var sourceQuestion = source.question;
+        if (sourceQuestion != null)
         {
-            target.questionState = sourceQuesion.state;
-            target.answerSongId = sourceQuesion.answerSongId;
-            target.optionSongIds = sourceQuesion.optionSongIds;
+            target.questionState = sourceQuestion.state;
+            target.answerSongId = sourceQuestion.answerSongId;
+            target.optionSongIds = sourceQuestion.optionSongIds;
         }
 
         return target;
