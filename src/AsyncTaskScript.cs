@@ -53,7 +53,7 @@ internal class SimpleTaskScheduler
 
     public void AddDelayTask(System.Action task, float delayTime)
     {
-        float existingMaximumWait = Time.realtimeSinceStartup;
+        float nowTime = Time.realtimeSinceStartup;
         var newReadyTask = new ScheduledFutureTask(task, delayTime);
     }
 }

@@ -179,12 +179,12 @@ public class AudioManager : MonoBehaviour
         var index = clipTimePlayArr.FindIndex(x => x.Clip == clip);
         if (index < 0)
         {
-            VoiceLimitation tt = new VoiceLimitation();
-            tt.Clip = clip;
-            tt.SpacingTime = time;
-            tt.Time = 0;
-            tt.IfPlay = true;
-            clipTimePlayArr.Add(tt);
+            VoiceLimitation limitation = new VoiceLimitation();
+            limitation.Clip = clip;
+            limitation.SpacingTime = time;
+            limitation.Time = 0;
+            limitation.IfPlay = true;
+            clipTimePlayArr.Add(limitation);
         }
     }
 

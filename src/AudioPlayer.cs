@@ -100,7 +100,7 @@ public class AudioPlayer : MonoBehaviour
     public void StartPlayMusic(string res)
     {
         _lastMusicRes = res;
-        LoadAudioClip1(res, PlayMusic);
+        LoadAudioClipAt(res, PlayMusic);
     }
 
     public void PlayMusic(AudioClip audioClip)
@@ -153,7 +153,7 @@ public class AudioPlayer : MonoBehaviour
         }
     }
 
-    private void LoadAudioClip1(string location, LoadCallback onLoadCompleted)
+    private void LoadAudioClipAt(string location, LoadCallback callback)
     {
         Debug.LogFormat("Load Resource location. {0}", location);
 
@@ -177,7 +177,7 @@ public class AudioPlayer : MonoBehaviour
             }
             
             var audioClip = Resources.Load<AudioClip>(location);
-            onLoadCompleted(audioClip);
+            callback(audioClip);
         }
     }
 

@@ -52,8 +52,8 @@ public static class ConvertUtils
         }
         if (type == typeof(bool) && text != null)
         {
-            bool flag;
-            return bool.TryParse(text.Trim(), out flag) ? flag : Convert.ToDouble(text, culture) != 0;
+            bool parsed;
+            return bool.TryParse(text.Trim(), out parsed) ? parsed : Convert.ToDouble(text, culture) != 0;
         }
         if (type.IsArray)
         {

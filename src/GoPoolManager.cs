@@ -69,17 +69,17 @@ public class GoPoolManager
         }
         else
         {
-            bool flag = false;
+            bool found = false;
             for (int i = 0, len = m_Pools.Count; i < len; ++i)
             {
                 if (m_Pools[i].Check(gameObject))
                 {
-                    flag = true;
+                    found = true;
                     DespawnAndReset(m_Pools[i], gameObject);
                 }
             }
 
-            if (flag == false)
+            if (found == false)
             {
                 Debug.LogError("Unknown Despawn Object");
             }

@@ -34,11 +34,11 @@ public static class MethodExeTool
     /// </summary>
     public static void Invoke(InvokeHandler.Handler method, float time, int repeat = 1)
     {
-        InvokeHandler temp = new InvokeHandler();
-        temp.method = method;
-        temp.repeatTime = time;
-        temp.repeat = repeat;
-        script.AddHandler(temp);
+        InvokeHandler handler = new InvokeHandler();
+        handler.method = method;
+        handler.repeatTime = time;
+        handler.repeat = repeat;
+        script.AddHandler(handler);
     }
 
     public static void CancelInvoke(InvokeHandler.Handler method)
@@ -122,10 +122,10 @@ class ToolScript : MonoBehaviour
         }
     }
 
-    public void AddHandler(MethodExeTool.InvokeHandler temp)
+    public void AddHandler(MethodExeTool.InvokeHandler handler)
     {
-        RemoveHandler(temp.method);
-        handlerList.Add(temp.method, temp);
+        RemoveHandler(handler.method);
+        handlerList.Add(handler.method, handler);
     }
 
     public void RemoveHandler(MethodExeTool.InvokeHandler.Handler method)

@@ -94,12 +94,12 @@ public class PopupMediator
         }
             
         Panel panel = null;
-        if (view is Panel component1)
+        if (view is Panel viewPanel)
         {
-            panel = component1;
+            panel = viewPanel;
             if (isCreate)
             {
-                component1.BindToContext();
+                viewPanel.BindToContext();
             }
             panel.panelName = name;
         }

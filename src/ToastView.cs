@@ -26,9 +26,9 @@ public class ToastView : MonoBehaviour
         text.gameObject.SetActive(false);
     }
 
-    public void ShowText(string context)
+    public void ShowText(string content)
     {
-        text.text = context;
+        text.text = content;
         text.gameObject.SetActive(true);
         text.gameObject.transform.localPosition = Vector3.zero;
 
