@@ -15,15 +15,14 @@ public class AudioManager : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Despite its name, true here means sound is off: effects are skipped and the background track
-    /// is paused.
+    /// True means sound is off: effects are skipped and the background track is paused.
     /// </summary>
-    bool isPlayMusic;
+    bool isMute;
     public bool IsMute
     {
         get
         {
-            return isPlayMusic;
+            return isMute;
         }
     }
     [HideInInspector]
@@ -43,7 +42,7 @@ public class AudioManager : MonoBehaviour
     void Awake()
     {
         _instance = this;
-        isPlayMusic = PlayerPrefs.GetInt("isPlayMusic") == 0 ? true : false;
+        isMute = PlayerPrefs.GetInt("isPlayMusic") == 0 ? true : false;
         bgmAudioSource = Camera.main.GetComponent<AudioSource>();
         bgmAudioSource.loop = true;
         DoMute();
@@ -58,7 +57,7 @@ public class AudioManager : MonoBehaviour
   
         // Awake's read is inverted and this call inverts it back. After Start, a stored 0 means
         // sound on and 1 means sound off.
-        SwitchMuteState(isPlayMusic);
+        SwitchMuteState(isMute);
     }
 
     public class VoiceLimitation
@@ -98,7 +97,7 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     public void SwitchMuteState(bool isOn)
     {
-        isPlayMusic = !isOn;
+        isMute = !isOn;
 
         PlayerPrefs.SetInt("isPlayMusic", isOn ? 0 : 1);
         DoMute();
@@ -106,7 +105,7 @@ public class AudioManager : MonoBehaviour
 
     void DoMute()
     {
-        if (isPlayMusic)
+        if (isMute)
             bgmAudioSource.Pause();
         else
             bgmAudioSource.Play();
@@ -118,7 +117,7 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     public void PlayEffectSound(AudioClip clip)
     {
-        if (isPlayMusic == true) return;
+        if (isMute == true) return;
 
         if (clipTimePlayArr != null)
         {
@@ -138,7 +137,7 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     public void ChangeBgm(AudioClip bgm, bool bgmIsMute = true, float volume = 1f)
     {
-        if (isPlayMusic == false)
+        if (isMute == false)
         {
             isMuteBgm = bgmIsMute;
             if (isMuteBgm == false)
