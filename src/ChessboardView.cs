@@ -4,7 +4,7 @@ public class ChessboardView : MonoBehaviour
 {
     [SerializeField] private GameObject _table;
 
-    private ChessboardNodeView[][] _nodeViews = new ChessboardNodeView[7][];
+    private ChessboardNodeView[][] _nodeViews = new ChessboardNodeView[HexagonConsts.ChessMaxRow][];
 
     private HexagonViewFactory _hexagonViewFactory;
     GameObject chessboardNodePrefab;
@@ -12,9 +12,9 @@ public class ChessboardView : MonoBehaviour
     private void Awake()
     {
         _hexagonViewFactory = StrangeIocUtils.GetInstance<HexagonViewFactory>();
-        for (var r = 0; r < 7; r++)
+        for (var r = 0; r < HexagonConsts.ChessMaxRow; r++)
         {
-            for (var c = 0; c < 7; c++)
+            for (var c = 0; c < HexagonConsts.ChessMaxCol; c++)
             {
             }
         }
@@ -28,7 +28,7 @@ public class ChessboardView : MonoBehaviour
     /// </summary>
     private void CreateNodes()
     {
-        for (var r = 0; r < 7; r++)
+        for (var r = 0; r < HexagonConsts.ChessMaxRow; r++)
         {
             var startCell = HexagonConsts.RowStarts[r];
             var volCell = HexagonConsts.RowVols[r];

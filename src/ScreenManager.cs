@@ -104,10 +104,10 @@ public class ScreenManager {
 
     private void ScaleHeight(GameObject obj) {
         float screenScale = 0;
-        if (Screen.width / 750f > Screen.height / 1334f) {
+        if (Screen.width / designWidth > Screen.height / designHeight) {
             screenScale = 1.0f;
         } else {
-            screenScale = 1f * ((float)Screen.height / 1334f) / ((float)Screen.width / 750f);
+            screenScale = 1f * (Screen.height / designHeight) / (Screen.width / designWidth);
         }
 
         if (obj.GetComponent<RectTransform>()) {
@@ -126,7 +126,7 @@ public class ScreenManager {
     private void ScaleWeight(GameObject obj) {
         Debug.Log("[Screen] ScaleWeight");
         float screenScale = 0;
-        if (Screen.width / 750f > Screen.height / 1334f) {
+        if (Screen.width / designWidth > Screen.height / designHeight) {
             screenScale = screenXScale;
         } else {
             screenScale = 1.0f;
