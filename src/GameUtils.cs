@@ -21,7 +21,7 @@ public class GameUtils
 
     public static System.DateTime ConvertTimeMillisToDateTime(long timeInMillis)
     {
-        return new System.DateTime(1970, 1, 1, 0, 0, 0).AddMilliseconds((double)timeInMillis);
+        return new System.DateTime(1970, 1, 1, 0, 0, 0).AddMilliseconds(timeInMillis);
     }
 
     /// <summary>

@@ -75,8 +75,7 @@ public class HexagonViewFactory
     public CellGroupView BuildGroupTwo(BlockGroupShowType showType, int num1, int num2)
     {
         GameObject go = UnityEngine.Object.Instantiate(cellGroupPrefab);
-        var view = go.GetComponent<CellGroupView>();
-        return view;
+        return go.GetComponent<CellGroupView>();
     }
 
     /// <summary>
@@ -84,7 +83,6 @@ public class HexagonViewFactory
     /// </summary>
     public GameObject BuildCellView()
     {
-        var go = UnityEngine.Object.Instantiate(cellPrefab);
-        return go;
+        return UnityEngine.Object.Instantiate(cellPrefab);
     }
 }
