@@ -15,7 +15,7 @@ public class HexagonResManager
         bgTextures = HexagonSetup.instance.colorSkins;
     }
 
-    public Texture GetCellNumSprite(int num)
+    public Texture GetCellNumTexture(int num)
     {
         return numTextures[num];
     }
