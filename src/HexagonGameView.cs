@@ -143,6 +143,6 @@ public class HexagonGameView : Panel
 
 
     int[] _rowMaxVol = {4, 5, 6, 7, -6, -5, -4};
-    int _chessMaxRow = 7;
-    int _chessMaxCol = 7;
+    int _chessMaxRow = HexagonConsts.ChessMaxRow;
+    int _chessMaxCol = HexagonConsts.ChessMaxCol;
 }
