@@ -68,14 +68,7 @@ public class ToponAdManager : AdsServiceLike
 		{
 			UnityEngine.Debug.Log("[Ad] Developer Version of the runtime: " + Application.unityVersion);
 			UnityEngine.Debug.Log("[Ad] Developer init sdk");
-			UnityEngine.Debug.Log(string.Concat(new object[]
-			{
-				"[Ad] Developer Screen size : {",
-				Screen.width,
-				", ",
-				Screen.height,
-				"}"
-			}));
+			UnityEngine.Debug.Log("[Ad] Developer Screen size : {" + Screen.width + ", " + Screen.height + "}");
 			ATSDKAPI.setChannel("unity3d_test_channel");
 			ATSDKAPI.initCustomMap(new Dictionary<string, string>
 			{
@@ -732,15 +725,7 @@ public class ToponAdManager : AdsServiceLike
 
 		public void onInterstitialAdFailedToPlayVideo(string unitId, string code, string message)
 		{
-			UnityEngine.Debug.Log(string.Concat(new string[]
-			{
-				"[TopOnAd.IAListener]  onInterstitialAdFailedToPlayVideo :",
-				unitId,
-				"--code:",
-				code,
-				"--msg:",
-				message
-			}));
+			UnityEngine.Debug.Log("[TopOnAd.IAListener]  onInterstitialAdFailedToPlayVideo :" + unitId + "--code:" + code + "--msg:" + message);
 		}
 
 		/// <summary>
@@ -759,15 +744,7 @@ public class ToponAdManager : AdsServiceLike
 
 		public void onInterstitialAdLoadFail(string unitId, string code, string message)
 		{
-			UnityEngine.Debug.Log(string.Concat(new string[]
-			{
-				"[TopOnAd.IAListener]  onInterstitialAdLoadFail :",
-				unitId,
-				"--code:",
-				code,
-				"--msg:",
-				message
-			}));
+			UnityEngine.Debug.Log("[TopOnAd.IAListener]  onInterstitialAdLoadFail :" + unitId + "--code:" + code + "--msg:" + message);
 		}
 
 		public void onInterstitialAdShow(string unitId)
@@ -802,13 +779,7 @@ public class ToponAdManager : AdsServiceLike
 
 		public void onRewardedVideoAdLoadFail(string unitId, string code, string message)
 		{
-			UnityEngine.Debug.Log(string.Concat(new string[]
-			{
-				"[TopOnAd.RVListener] onRewardedVideoAdLoadFail------:code",
-				code,
-				"--message:",
-				message
-			}));
+			UnityEngine.Debug.Log("[TopOnAd.RVListener] onRewardedVideoAdLoadFail------:code" + code + "--message:" + message);
 		}
 
 		public void onRewardedVideoAdPlayStart(string unitId)
@@ -827,13 +798,7 @@ public class ToponAdManager : AdsServiceLike
 
 		public void onRewardedVideoAdPlayFail(string unitId, string code, string message)
 		{
-			UnityEngine.Debug.Log(string.Concat(new string[]
-			{
-				"[TopOnAd.RVListener] onRewardedVideoAdPlayFail------code:",
-				code,
-				"---message:",
-				message
-			}));
+			UnityEngine.Debug.Log("[TopOnAd.RVListener] onRewardedVideoAdPlayFail------code:" + code + "---message:" + message);
 		}
 
 		/// <summary>
@@ -885,15 +850,7 @@ public class ToponAdManager : AdsServiceLike
 
 		public void onAdLoadFail(string unitId, string code, string message)
 		{
-			UnityEngine.Debug.Log(string.Concat(new string[]
-			{
-				"[TopOnAd.NADListener] onAdLoadFail------:",
-				unitId,
-				"--code:",
-				code,
-				"--msg:",
-				message
-			}));
+			UnityEngine.Debug.Log("[TopOnAd.NADListener] onAdLoadFail------:" + unitId + "--code:" + code + "--msg:" + message);
 		}
 
 		/// <summary>
@@ -960,15 +917,7 @@ public class ToponAdManager : AdsServiceLike
 
 		public void onAdAutoRefreshFail(string unitId, string code, string message)
 		{
-			UnityEngine.Debug.Log(string.Concat(new string[]
-			{
-				"Developer callback onAdAutoRefreshFail : ",
-				unitId,
-				"--code:",
-				code,
-				"--msg:",
-				message
-			}));
+			UnityEngine.Debug.Log("Developer callback onAdAutoRefreshFail : " + unitId + "--code:" + code + "--msg:" + message);
 		}
 
 		/// <summary>
@@ -1018,15 +967,7 @@ public class ToponAdManager : AdsServiceLike
 
 		public void onAdLoadFail(string unitId, string code, string message)
 		{
-			UnityEngine.Debug.Log(string.Concat(new string[]
-			{
-				"Developer callback onAdLoadFail : : ",
-				unitId,
-				"--code:",
-				code,
-				"--msg:",
-				message
-			}));
+			UnityEngine.Debug.Log("Developer callback onAdLoadFail : : " + unitId + "--code:" + code + "--msg:" + message);
 		}
 
 		public void onAdCloseButtonTapped(string unitId)
