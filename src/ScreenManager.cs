@@ -76,7 +76,7 @@ public class ScreenManager {
         return scale;
     }
 
-    private float getXROffest() {
+    private float getXROffset() {
         if (isAppleXR) {
             return 0.9f;
 
@@ -123,8 +123,8 @@ public class ScreenManager {
         }
     }
 
-    private void ScaleWeight(GameObject obj) {
-        Debug.Log("[Screen] ScaleWeight");
+    private void ScaleWidth(GameObject obj) {
+        Debug.Log("[Screen] ScaleWidth");
         float screenScale = 0;
         if (Screen.width / designWidth > Screen.height / designHeight) {
             screenScale = screenXScale;

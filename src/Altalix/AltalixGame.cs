@@ -807,7 +807,7 @@ namespace Altalix {
             if (afterNum > numMax) {
                 afterNum = numMax;
             }
-            block.DoAnimSetNumberWithoutActualySetNumber(afterNum);
+            block.DoAnimSetNumberWithoutActuallySetNumber(afterNum);
             AddScore(num, sameBlockCoors.Count);
             yield return new WaitForSeconds(0.1f);
             block.transform.DOScale(1.2f, 0.1f);

@@ -78,7 +78,7 @@ namespace Altalix
         /// <summary>
         /// Plays only the fade; the number is left unchanged and the parameter is not used.
         /// </summary>
-        public void DoAnimSetNumberWithoutActualySetNumber(int num)
+        public void DoAnimSetNumberWithoutActuallySetNumber(int num)
         {
             _canvasGroup.alpha = 0.8f;
             // Alpha dips to 0.8, then after 0.1s fades back to 1 over 0.2s.
