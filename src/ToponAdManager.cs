@@ -14,13 +14,13 @@ public class ToponAdManager : AdsServiceLike
 {
 	private float _loadRewardVideoTime;
 
-	private ToponAdManager.RewardedVideoListener _rewardedVideoListener;
+	private RewardedVideoListener _rewardedVideoListener;
 
-	private ToponAdManager.NativeAdListener _nativeAdListener;
+	private NativeAdListener _nativeAdListener;
 
-	private ToponAdManager.InterstitialAdListener _interstitialAdListener;
+	private InterstitialAdListener _interstitialAdListener;
 
-	private ToponAdManager.BannerCallback bannerCallback;
+	private BannerCallback bannerCallback;
 
 	private bool _isShowInterstitial;
 
@@ -80,7 +80,7 @@ public class ToponAdManager : AdsServiceLike
 			ATSDKAPI.setLogDebug(true);
 			// SdkInitListener only logs, so the loads below are requested whether or not init
 			// succeeds.
-			ATSDKAPI.initSDK(this._anyThinkAdsAppId, this._anyThinkAdsAppKey, new ToponAdManager.SdkInitListener());
+			ATSDKAPI.initSDK(this._anyThinkAdsAppId, this._anyThinkAdsAppKey, new SdkInitListener());
 		}
 	}
 
@@ -194,7 +194,7 @@ public class ToponAdManager : AdsServiceLike
 		// request another load.
 		if (this._rewardedVideoListener == null)
 		{
-			this._rewardedVideoListener = new ToponAdManager.RewardedVideoListener(this);
+			this._rewardedVideoListener = new RewardedVideoListener(this);
 			UnityEngine.Debug.Log("[TopOnAd.RV] Developer init video....unitId:" + this.mPlacementId_rewardVideo_all);
 			ATRewardedVideo.Instance.setListener(this._rewardedVideoListener);
 			ATRewardedVideo.Instance.addsetting(this.mPlacementId_rewardVideo_all, this.AddSetting());
@@ -284,7 +284,7 @@ public class ToponAdManager : AdsServiceLike
 	{
 		if (this._interstitialAdListener == null)
 		{
-			this._interstitialAdListener = new ToponAdManager.InterstitialAdListener(this);
+			this._interstitialAdListener = new InterstitialAdListener(this);
 			ATInterstitialAd.Instance.setListener(this._interstitialAdListener);
 		}
 		Dictionary<string, string> dictionary = new Dictionary<string, string>();
@@ -347,7 +347,7 @@ public class ToponAdManager : AdsServiceLike
 		UnityEngine.Debug.Log("[TopOnAd.Native] Developer load native, unit id = " + this.mPlacementId_native_all);
 		if (this._nativeAdListener == null)
 		{
-			this._nativeAdListener = new ToponAdManager.NativeAdListener(this);
+			this._nativeAdListener = new NativeAdListener(this);
 			ATNativeAd.Instance.setListener(this._nativeAdListener);
 		}
 		Dictionary<string, string> dictionary = new Dictionary<string, string>();
@@ -495,7 +495,7 @@ public class ToponAdManager : AdsServiceLike
 		this.removeBannerAd();
 		if (this.bannerCallback == null)
 		{
-			this.bannerCallback = new ToponAdManager.BannerCallback(this);
+			this.bannerCallback = new BannerCallback(this);
 			ATBannerAd.Instance.setListener(this.bannerCallback);
 		}
 		Dictionary<string, object> dictionary = new Dictionary<string, object>();
@@ -562,9 +562,9 @@ public class ToponAdManager : AdsServiceLike
 	/// Only one context is kept per show type. A new show replaces the previous one and resets its
 	/// counters, so a late callback from an earlier show is credited to the newest caller.
 	/// </summary>
-	private ToponAdManager.AdContext AddAdContext(object adsEventSource, AdsShowType showType, VoidCallback onSuccess = null)
+	private AdContext AddAdContext(object adsEventSource, AdsShowType showType, VoidCallback onSuccess = null)
 	{
-		ToponAdManager.AdContext adContext = new ToponAdManager.AdContext(adsEventSource, showType, delegate
+		AdContext adContext = new AdContext(adsEventSource, showType, delegate
 		{
 			if (onSuccess != null)
 			{
@@ -575,25 +575,20 @@ public class ToponAdManager : AdsServiceLike
 		return adContext;
 	}
 
-	private ToponAdManager.AdContext GetAdContext(AdsShowType showType)
+	private AdContext GetAdContext(AdsShowType showType)
 	{
-		ToponAdManager.AdContext result;
 		if (this._adContextMap.ContainsKey(showType))
 		{
-			result = this._adContextMap[showType];
+			return this._adContextMap[showType];
 		}
-		else
-		{
-			result = null;
-		}
-		return result;
+		return null;
 	}
 
 	private void OnAdShown(AdsShowType showType)
 	{
 		// Shown is dispatched only when the caller supplied an event source. Reward, click and
 		// close events are sent even with a null source.
-		ToponAdManager.AdContext adContext = this.GetAdContext(showType);
+		AdContext adContext = this.GetAdContext(showType);
 		if (adContext != null && adContext.AdsEventSource != null)
 		{
 			StrangeIocUtils.GetContextDispatcher().Dispatch(NotificationType.AdsCommonEvent, new AdsEvent(adContext.AdsEventSource, adContext.ShowType, AdsActionType.Shown));
@@ -607,7 +602,7 @@ public class ToponAdManager : AdsServiceLike
 	/// </summary>
 	private void OnAdReward(AdsShowType showType)
 	{
-		ToponAdManager.AdContext adContext = this.GetAdContext(showType);
+		AdContext adContext = this.GetAdContext(showType);
 		if (adContext != null)
 		{
 			if (adContext.RewardTimes == 0)
@@ -628,7 +623,7 @@ public class ToponAdManager : AdsServiceLike
 	/// </summary>
 	private void OnAdClicked(AdsShowType showType)
 	{
-		ToponAdManager.AdContext adContext = this.GetAdContext(showType);
+		AdContext adContext = this.GetAdContext(showType);
 		if (adContext != null)
 		{
 			if (adContext.ClickTimes == 0)
@@ -641,7 +636,7 @@ public class ToponAdManager : AdsServiceLike
 
 	private void OnAdClosed(AdsShowType showType)
 	{
-		ToponAdManager.AdContext adContext = this.GetAdContext(showType);
+		AdContext adContext = this.GetAdContext(showType);
 		if (adContext != null)
 		{
 			if (adContext.CloseTimes == 0)
@@ -674,7 +669,7 @@ public class ToponAdManager : AdsServiceLike
 	/// <summary>
 	/// Keyed by show type, holding at most one live context per ad format.
 	/// </summary>
-	private readonly IDictionary<AdsShowType, ToponAdManager.AdContext> _adContextMap = new Dictionary<AdsShowType, ToponAdManager.AdContext>();
+	private readonly IDictionary<AdsShowType, AdContext> _adContextMap = new Dictionary<AdsShowType, AdContext>();
 
 	private string _curInterstitial = "";
 
